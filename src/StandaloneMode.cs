@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class StandaloneMode : MonoBehaviour {
+
+    void Awake () {
+        // The standalone input module is turned on only off mobile, so desktop builds get keyboard
+        // and mouse input.
+        if (!Application.isMobilePlatform)
+        {
+            UnityEngine.EventSystems.StandaloneInputModule sim = GetComponent<UnityEngine.EventSystems.StandaloneInputModule>();
+            sim.enabled = true;
+        }
+    }
+}
