@@ -145,7 +145,7 @@ public class AdController : MonoBehaviour
                 // fps that is about 8% per frame.
                 adButtonTransform.anchoredPosition += (new Vector2(50f, -45f) - adButtonTransform.anchoredPosition) * Time.deltaTime * 5;
             }
-            else if (UIController.instance.uiMode == UIController.UI_MODE.MENU)
+            else if (UIController.instance.uiMode == UIController.UI_MODE.FIELD)
             {
                 adButtonTransform.anchoredPosition += (new Vector2(50f, 160f) - adButtonTransform.anchoredPosition) * Time.deltaTime * 5;
             }

@@ -336,7 +336,7 @@ public class Area : MonoBehaviour
 	/// <summary>
 	/// Both current and next level data are refetched, because production previews read nextData.
 	/// </summary>
-	public void LevelUp(int count)
+	public void LevelUp(int count = 1)
 	{
 		cheeze.level += count;
 		cheeze.LevelUp();

@@ -72,8 +72,8 @@ public class AreaManager : MonoBehaviour {
 		for (int i = 0; i < areaList.Length; i++) {
 			if (areaList[i].IsEmpty()) {
 				break;
-			} else if (areaList[i].cheeze.status == Cheeze.STATUS_TYPE.NORMAL && areaList[i].cheeze.careTick <= 0) {
-				// Once the care timer of a NORMAL cheeze runs out, it gets a random condition from
+			} else if (areaList[i].cheeze.status == Cheeze.STATUS_TYPE.FIELD && areaList[i].cheeze.careTick <= 0) {
+				// Once the care timer of a FIELD cheeze runs out, it gets a random condition from
 				// the first four enum values.
 				areaList[i].cheeze.SetCondition((Cheeze.CONDITION_TYPE)Random.Range(0, 4));
 			}
@@ -101,7 +101,7 @@ public class AreaManager : MonoBehaviour {
 				// Starts at a random one of the six visible plots and wraps around, so each plot
 				// is tried at most once.
 				for (int i = 0; i < 6; i++) {
-					if (!areaList[startIndex + si].IsEmpty() && areaList[startIndex + si].cheeze.isActiveAndEnabled && areaList[startIndex + si].cheeze.status == Cheeze.STATUS_TYPE.NORMAL && !areaList[startIndex + si].cheeze.haveQuest && !areaList[startIndex + si].talkGroup.gameObject.activeSelf) {
+					if (!areaList[startIndex + si].IsEmpty() && areaList[startIndex + si].cheeze.isActiveAndEnabled && areaList[startIndex + si].cheeze.status == Cheeze.STATUS_TYPE.FIELD && !areaList[startIndex + si].cheeze.haveQuest && !areaList[startIndex + si].talkGroup.gameObject.activeSelf) {
 						areaList[startIndex + si].ShowTalk(!explain);
 						break;
 					} else {
@@ -113,7 +113,7 @@ public class AreaManager : MonoBehaviour {
 			// one that is already talking.
 			si = Random.Range(0, 6);
 			for (int i = 0; i < 6; i++) {
-				if (!areaList[startIndex + si].IsEmpty() && areaList[startIndex + si].cheeze.isActiveAndEnabled && areaList[startIndex + si].cheeze.status == Cheeze.STATUS_TYPE.NORMAL && !areaList[startIndex + si].cheeze.haveQuest) {
+				if (!areaList[startIndex + si].IsEmpty() && areaList[startIndex + si].cheeze.isActiveAndEnabled && areaList[startIndex + si].cheeze.status == Cheeze.STATUS_TYPE.FIELD && !areaList[startIndex + si].cheeze.haveQuest) {
 					areaList[startIndex + si].ShowTalk(explain);
 					break;
 				} else {
@@ -190,7 +190,7 @@ public class AreaManager : MonoBehaviour {
 			}
 			
 			float realSecond = second;
-			if (areaList[i].cheeze.status == Cheeze.STATUS_TYPE.NORMAL) {
+			if (areaList[i].cheeze.status == Cheeze.STATUS_TYPE.FIELD) {
 				// Production only runs while the care timer lasts, so the elapsed seconds are
 				// capped at careTick.
 				if (areaList[i].cheeze.careTick < realSecond) { realSecond = areaList[i].cheeze.careTick; }
@@ -493,7 +493,7 @@ public class AreaManager : MonoBehaviour {
 			// seconds. Any remaining stack bonus time is added because the timer is frozen during
 			// it.
 			realTick += maxArea.cheeze.careTick / ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.CHZ_STACK).effectAmount;
-			if (maxArea.cheeze.status == Cheeze.STATUS_TYPE.NORMAL) {
+			if (maxArea.cheeze.status == Cheeze.STATUS_TYPE.FIELD) {
 				string title = ScriptLocalization.Get("noti_condition_title");
 				string desc = ScriptLocalization.Get("noti_condition_description_all");
 				SA.Common.Util.SA_Singleton<UM_NotificationController>.Instance.ScheduleLocalNotification(title, desc, (int)realTick);

@@ -32,10 +32,10 @@ public class Basket : MonoBehaviour {
 	}
 	
 	public void Tick () {
-		// The basket fades out in PET mode and fades in in HOUSE mode, at twice the zoom speed.
+		// The basket fades out in PET mode and fades in in FIELD mode, at twice the zoom speed.
 		if (canvasGroup.alpha > 0 && UIController.instance.uiMode == UIController.UI_MODE.PET) {
 			canvasGroup.alpha -= Time.deltaTime * Const.zoomSpeed * 2f;
-		} else if (canvasGroup.alpha < 1 && UIController.instance.uiMode == UIController.UI_MODE.HOUSE) {
+		} else if (canvasGroup.alpha < 1 && UIController.instance.uiMode == UIController.UI_MODE.FIELD) {
 			canvasGroup.alpha += Time.deltaTime * Const.zoomSpeed * 2f;
 		}
 

@@ -288,7 +288,7 @@ public class BonusManager : MonoBehaviour
                 
 				// A notice only lasts while its creature is active; otherwise the marker is
 				// cleared and the offer is dropped.
-				if(areaList[bonusList[i].areaIndex].cheeze.status == CheezeController.Status.Active)
+				if(areaList[bonusList[i].areaIndex].cheeze.status == Cheeze.STATUS_TYPE.FIELD)
 				{
 					if(!areaList[bonusList[i].areaIndex].cheeze.haveQuest)
 					{
@@ -335,7 +335,7 @@ public class BonusManager : MonoBehaviour
 				if(UIController.instance.uiMode == UIController.UI_MODE.PET && UIController.instance.focusArea.GetInstanceID() == areaList[randArea].GetInstanceID())
 					return;
 
-				if(!areaList[randArea].IsEmpty() && areaList[randArea].cheeze.status == CheezeController.Status.Active && 
+				if(!areaList[randArea].IsEmpty() && areaList[randArea].cheeze.status == Cheeze.STATUS_TYPE.FIELD && 
                    !areaList[randArea].cheeze.haveQuest && !areaList[randArea].advGroup.gameObject.activeSelf)
 				{
 					bonusList[randType].NoticeBonus(areaList[randArea]);

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Every member is empty, so the panel and its buttons do nothing yet.
+/// Developer panel: shows the player ID and backs up to or restores from the cloud.
 /// </summary>
 public class DevPanel : MonoBehaviour {
 
@@ -13,17 +13,20 @@ public class DevPanel : MonoBehaviour {
 	}
 
 	void OnEnable () {
+		panelDesc.text = GameController.GetUniqueID();
 	}
 
 	/// <summary>
 	/// Backup.
 	/// </summary>
 	public void Backup () {
+		CloudManager.instance.Backup();
 	}
 
 	/// <summary>
-	/// Restore.
+	/// Restore: fetches the cloud copy, which is restored when it is ahead of local progress.
 	/// </summary>
 	public void Restore () {
+		CloudManager.instance.RequestRecentData();
 	}
 }

@@ -152,7 +152,7 @@ public class FBManager : MonoBehaviour {
 			// SHARE_CHEEZE quest only when the focused area is that quest's area. Any other share
 			// is only tracked.
 			QuestManager.Quest quest = QuestManager.instance.GetActiveQuest ();
-			if (UIController.instance.uiMode == UIController.UIMODE.PLAY) {
+			if (UIController.instance.uiMode == UIController.UI_MODE.FIELD) {
 				if (quest != null && quest.type == QuestManager.TYPE.SHARE_FIELD) {
 					quest.Doing (0);
 				}
@@ -210,7 +210,7 @@ public class FBManager : MonoBehaviour {
         if (isSuccess)
         {
             QuestManager.Quest quest = QuestManager.instance.GetActiveQuest();
-            if (UIController.instance.uiMode == UIController.UIMODE.PLAY)
+            if (UIController.instance.uiMode == UIController.UI_MODE.FIELD)
             {
                 if (quest != null && quest.type == QuestManager.TYPE.SHARE_FIELD)
                 {

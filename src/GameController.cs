@@ -539,7 +539,7 @@ public class GameController : MonoBehaviour
                                     }
                                     else
                                     {
-                                        if (area.cheeze.status == Cheeze.STATUS_TYPE.EGG || area.cheeze.status == Cheeze.STATUS_TYPE.CARE)
+                                        if (area.cheeze.status == Cheeze.STATUS_TYPE.FIELD || area.cheeze.status == Cheeze.STATUS_TYPE.CARE)
                                         {
                                             // hatching / care
                                             if (area.cheeze.haveQuest)
@@ -647,7 +647,7 @@ public class GameController : MonoBehaviour
                             UIController.instance.focusArea.cheeze.SetAnimation();
                         }
                     }
-                    else if (magn < 0.6f && UIController.instance.focusArea.cheeze.status == Cheeze.STATUS_TYPE.EGG)
+                    else if (magn < 0.6f && UIController.instance.focusArea.cheeze.status == Cheeze.STATUS_TYPE.FIELD)
                     {
                         MasterAudio.PlaySoundAndForget("reaction");
 

@@ -62,7 +62,7 @@ public class MenuAdventurePick : MonoBehaviour
         {
             // This runs every frame, so a character that stops being idle or gets a quest leaves
             // the highlight at once.
-            if(!areaList[i].IsEmpty() && areaList[i].cheeze.status == Cheeze.STATUS.IDLE && !areaList[i].cheeze.haveQuest)
+            if(!areaList[i].IsEmpty() && areaList[i].cheeze.status == Cheeze.STATUS_TYPE.FIELD && !areaList[i].cheeze.haveQuest)
             {
                 // SetAnimation is called only when the group first turns on, not again on every
                 // frame.

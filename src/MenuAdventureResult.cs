@@ -76,7 +76,7 @@ public class MenuAdventureResult : MonoBehaviour
         // member's chest was already chosen.
         for (int i = 0; i < adventure.areaList.Count; i++)
         {
-            if (adventure.rewardItem[i * 3] != AdventureManager.REWARD.NONE)
+            if (adventure.rewardItem[i * 3] != AdventureManager.REWARD.EMPTY)
                 rewardRemain = true;
             else
                 zeroReward = false;
@@ -153,7 +153,7 @@ public class MenuAdventureResult : MonoBehaviour
                 // This member already picked a chest, which is possible when the screen is
                 // reopened. The stored pick is rebuilt as opened, and its bonus is added to the
                 // goals now.
-                if (adventure.rewardItem[i * 3] != AdventureManager.REWARD.NONE)
+                if (adventure.rewardItem[i * 3] != AdventureManager.REWARD.EMPTY)
                 {
                     chzSpine[i].state.SetAnimation(0, "cheers", true);
                     if (adventure.rewardItem[i * 3] == AdventureManager.REWARD.SEED_1)

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Spine.Unity;
 
 /// <summary>
 /// Grid of collected characters plus a list of relics, with a detail panel for one selected

@@ -91,7 +91,7 @@ public class MenuController : MonoBehaviour
     {
       // With no adventure running, the page stays closed and the adventure menu is reset, though
       // its button is still marked selected.
-      if (AdventureManager.instance.GetAdventure().state == AdventureManager.Adventure.STATE.NONE)
+      if (AdventureManager.instance.GetAdventure().state == AdventureManager.Adventure.STATE.EMPTY)
       {
         page.SetActive(false);
 

@@ -44,7 +44,7 @@ public class Navigation : MonoBehaviour
     /// </summary>
     public void Tick()
     {
-        if (UIController.instance.uiMode != UIController.UI_MODE.DEFAULT)
+        if (UIController.instance.uiMode != UIController.UI_MODE.FIELD)
             return;
         
         questActive = false;

@@ -66,7 +66,7 @@ public class PetModeCare : MonoBehaviour
     private void ValidateText()
     {
         //치즈돌보기
-        if (UIController.instance.focusArea.cheeze.status == Cheeze.STATUS_TYPE.ADULT)
+        if (UIController.instance.focusArea.cheeze.status == Cheeze.STATUS_TYPE.FIELD)
         {
             descText.text = string.Format(LocalizationManager.GetTermTranslation("pet_care_condition"), UIController.instance.focusArea.cheeze.GetName());
         }

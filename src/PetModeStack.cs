@@ -17,7 +17,7 @@ public class PetModeStack : MonoBehaviour
         {
             var area = UIController.instance.focusArea;
             heartSlider.value = area.StackValue();
-            if (area.cheeze.status == Cheeze.STATUS_TYPE.ADULT)
+            if (area.cheeze.status == Cheeze.STATUS_TYPE.FIELD)
             {
                 // For example, a careTick of 3725 gives "1 h 2 m" and 125 gives "2 m 5 s". Seconds
                 // are shown alone only under a minute.

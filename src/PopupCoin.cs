@@ -24,7 +24,7 @@ public class PopupCoin : MonoBehaviour {
     private TYPE type;
     private int coinAmount;
 
-    public void MoreCoin(int _coinAmount, CallbackFunc _func)
+    public void MoreCoin(int _coinAmount, CallbackFunc _func = null)
     {
         type = TYPE.MORE_COIN;
         gameObject.SetActive(true);

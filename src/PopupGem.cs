@@ -33,7 +33,7 @@ public class PopupGem : MonoBehaviour {
     private TYPE type;
     private int gemAmount;
 
-    public void MoreGem(int _gemAmount, CallbackFunc _func)
+    public void MoreGem(int _gemAmount, CallbackFunc _func = null)
     {
         type = TYPE.MORE_GEM;
         gameObject.SetActive(true);

@@ -476,16 +476,16 @@ public class QuestManager : MonoBehaviour
                     return false;
 
                 case QuestManager.TYPE.PUB_MINIGAME:    //              광고 보고 미니게임
-                    // Ad quests only unlock after the NPC_2 tutorial end flag is 1; this flag
+                    // Ad quests only unlock after the PUB_INTRO tutorial end flag is 1; this flag
                     // lives in plain PlayerPrefs.
-                    if (PlayerPrefs.GetInt(string.Format("tutorial_{0}_end", (int)TutorialController.TYPE.NPC_2)) == 1)
+                    if (PlayerPrefs.GetInt(string.Format("tutorial_{0}_end", (int)TutorialManager.TYPE.PUB_INTRO)) == 1)
                     {
                         return true;
                     }
                     return false;
 
                 case QuestManager.TYPE.PUB_SHARE:       //              광고 보고 공유
-                    if (PlayerPrefs.GetInt(string.Format("tutorial_{0}_end", (int)TutorialController.TYPE.NPC_2)) == 1)
+                    if (PlayerPrefs.GetInt(string.Format("tutorial_{0}_end", (int)TutorialManager.TYPE.PUB_INTRO)) == 1)
                     {
                         long utcTicksPub = System.DateTime.UtcNow.Ticks;
                         long lastShareTicksPub = SecurePlayerPrefs.GetLong(string.Format("quest_{0:D3}_sharePub", (int)type), utcTicksPub - System.TimeSpan.TicksPerDay);
@@ -679,9 +679,9 @@ public class QuestManager : MonoBehaviour
             {
                 if (questList[i].status == STATUS.NOTICE)
                 {
-                    // An offer is withdrawn once its creature leaves NORMAL status, e.g. when sent
+                    // An offer is withdrawn once its creature leaves FIELD status, e.g. when sent
                     // on adventure.
-                    if (areaList[questList[i].areaIndex].cheeze.status == Cheeze.STATUS_TYPE.NORMAL)
+                    if (areaList[questList[i].areaIndex].cheeze.status == Cheeze.STATUS_TYPE.FIELD)
                     {
                         if (!areaList[questList[i].areaIndex].cheeze.haveQuest)
                         {
@@ -731,7 +731,7 @@ public class QuestManager : MonoBehaviour
                 }
 
                 if (areaList[selAreaIdx].IsEmpty() == false
-                    && areaList[selAreaIdx].cheeze.status == Cheeze.STATUS_TYPE.NORMAL
+                    && areaList[selAreaIdx].cheeze.status == Cheeze.STATUS_TYPE.FIELD
                     && areaList[selAreaIdx].cheeze.haveQuest == false
                     && questList[selIdx].isPossible(areaList[selAreaIdx])
                     && areaList[selAreaIdx].advGroup.gameObject.activeSelf == false)

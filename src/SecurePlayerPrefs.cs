@@ -346,7 +346,7 @@ public class SecurePlayerPrefs
         return returnValue;
     }
 
-    public static string GetString(string key, string defaultValue)
+    public static string GetString(string key, string defaultValue = "")
     {
         string value = GetSecurityValue(key);
 
@@ -357,7 +357,7 @@ public class SecurePlayerPrefs
         return value;
     }
 
-    public static string[] GetStringArray(string key, string[] defaultValue)
+    public static string[] GetStringArray(string key, string[] defaultValue = null)
     {
         string value = GetSecurityValue(key);
 

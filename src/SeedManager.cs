@@ -164,7 +164,7 @@ public class SeedManager : MonoBehaviour {
 
                 QuestManager.Quest q;
                 q = QuestManager.instance.GetActiveQuest();
-                if(q != null && q.type == QuestManager.TYPE.TOUCH)
+                if(q != null && q.type == QuestManager.TYPE.PLAYER_PRODUCT)
                     q.Doing(1.0);
             }
         }
@@ -279,7 +279,7 @@ public class SeedManager : MonoBehaviour {
 		}
 	}
 
-    public bool LevelUp(int level) {
+    public bool LevelUp(int level = 1) {
         clickerLv += level;
 
         // currentData gives this level's cost and product, nextData the preview for the next

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
+using Spine.Unity;
 
 public class TutorialManager : MonoBehaviour {
 	//싱글톤
