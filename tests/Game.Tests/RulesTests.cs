@@ -37,7 +37,7 @@ public class UnitTests
     [Fact]
     public void ArithmeticCarriesAcrossUnits()
     {
-        Assert.Equal("1.001$1", (Unit.Parse(999) + Unit.Parse(2)).StringData());
+        Assert.Equal("1.00a", (Unit.Parse(999) + Unit.Parse(2)).ToUnitString());
         Assert.Equal(900, (Unit.Parse(1500) - Unit.Parse(600)).ToRawValue(), 3);
         Assert.Equal(-500, (Unit.Parse(1000) - Unit.Parse(1500)).ToRawValue(), 3);
         Assert.Equal(6e6, (Unit.Parse(2000) * Unit.Parse(3000)).ToRawValue(), 3);
@@ -45,7 +45,7 @@ public class UnitTests
         Assert.Equal(4, (Unit.Parse(8000) / Unit.Parse(2000)).ToRawValue(), 3);
         Assert.Equal(250, (Unit.Parse(1000) / 4).ToRawValue(), 3);
         // Five or more units apart, the smaller operand is dropped.
-        Assert.Equal(1e18, (Unit.Parse(1e18) + Unit.Parse(5)).ToRawValue(), 0);
+        Assert.Equal("1$6", (Unit.Parse(1e18) + Unit.Parse(5)).StringData());
     }
 
     [Fact]

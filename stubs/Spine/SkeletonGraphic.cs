@@ -1,0 +1,33 @@
+// Stands in for spine-unity's SkeletonGraphic: a skeleton drawn as a UI graphic.
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Spine.Unity
+{
+    public class SkeletonGraphic : Graphic
+    {
+        public SkeletonDataAsset skeletonDataAsset;
+        Skeleton skeleton;
+        AnimationState state;
+
+        public Skeleton Skeleton { get { return skeleton; } }
+        public AnimationState AnimationState { get { return state; } }
+
+        protected virtual void Awake()
+        {
+            Initialize(false);
+        }
+
+        public void Initialize(bool overwrite)
+        {
+            if (state != null && !overwrite) return;
+            skeleton = new Skeleton(skeletonDataAsset ? skeletonDataAsset.name : null);
+            state = new AnimationState();
+        }
+
+        protected virtual void Update()
+        {
+            if (state != null) state.Update(Time.deltaTime);
+        }
+    }
+}
