@@ -524,21 +524,25 @@ public class ShareScript : MonoBehaviour
             string platformKey = platform == 1 ? "fb" : platform == 2 ? "twt" : "insta";
             QuestManager.Quest quest = QuestManager.instance.GetActiveQuest();
 
-            // Card and popup shares pay 10 gems and mark the pet as shared. They take priority
-            // over the UI mode checks.
+            // Card and popup shares mark the pet as shared; the first share of a pet pays the
+            // 10 gems its share bonus shows. They take priority over the UI mode checks.
             if (PopupManager.instance.popupGetCheeze.gameObject.activeSelf || chzPopup.detailPanel.activeSelf)
             {
+                bool isFirstShare = false;
                 if (PopupManager.instance.popupGetCheeze.gameObject.activeSelf)
                 {
+                    isFirstShare |= !PopupManager.instance.popupGetCheeze.openedArea.cheeze.isShared;
                     PopupManager.instance.popupGetCheeze.openedArea.cheeze.isShared = true;
                 }
 
                 if (chzPopup.detailPanel.activeSelf)
                 {
+                    isFirstShare |= !chzPopup.selectedItem.cheeze.isShared;
                     chzPopup.selectedItem.cheeze.isShared = true;
                 }
 
-                SeedManager.instance.RewardGem(10);
+                if (isFirstShare)
+                    SeedManager.instance.RewardGem(10);
                 Tapjoy.TrackEvent("share", platformKey, "book", null, 0L);
             }
             else if (UIController.instance.uiMode == UIController.UI_MODE.FIELD)
