@@ -49,11 +49,14 @@ namespace GamePlayer
             return go;
         }
 
-        /// <summary>A flying seed: Seed, a child Image and a child Text whose CanvasGroup is textGroup.</summary>
+        /// <summary>A flying seed: Seed with its arc (300 units high, 0.5 s long), a child Image and a child Text
+        /// whose CanvasGroup is textGroup.</summary>
         static GameObject Seed()
         {
             var go = Kit.Obj("SeedPrefab", null, true);
             var seed = go.AddComponent<global::Seed>();
+            seed.height = 3f;
+            seed.delay = 0.5f;
             Kit.Make<Image>("image", go.transform);
             seed.textGroup = Kit.Make<CanvasGroup>("text", go.transform);
             seed.textGroup.gameObject.AddComponent<Text>();
