@@ -236,6 +236,14 @@ namespace GamePlayer
             ing.tapDmgTransform = Kit.Obj("tapDmg", ing.transform, true).transform;
             for (int i = 0; i < 5; i++) Kit.Make<CanvasGroup>("tapDmg_" + i, ing.tapDmgTransform).gameObject.AddComponent<Text>();
             Kit.Fill(ing);
+            // The party and the helper start idle (their skeletons' starting animation).
+            foreach (SkeletonAnimation chz in ing.chzSpine)
+            {
+                chz.loop = true;
+                chz.AnimationName = "idle_01";
+            }
+            ing.helperSpine.startingAnimation = "idle_01";
+            ing.helperSpine.startingLoop = true;
             menu.ingPanel = ing;
 
             var result = Kit.Make<MenuAdventureResult>("MenuAdventureResult", menu.transform, active: false, fill: false);

@@ -7,6 +7,9 @@ namespace Spine.Unity
     public class SkeletonGraphic : Graphic
     {
         public SkeletonDataAsset skeletonDataAsset;
+        // The starting animation (set in the scene), which Initialize plays on track 0.
+        public string startingAnimation;
+        public bool startingLoop;
         Skeleton skeleton;
         AnimationState state;
 
@@ -23,6 +26,7 @@ namespace Spine.Unity
             if (state != null && !overwrite) return;
             skeleton = new Skeleton(skeletonDataAsset ? skeletonDataAsset.name : null);
             state = new AnimationState();
+            if (!string.IsNullOrEmpty(startingAnimation)) state.SetAnimation(0, startingAnimation, startingLoop);
         }
 
         protected virtual void Update()

@@ -32,13 +32,23 @@ namespace Spine.Unity
     {
         public AnimationState state;
 
-        // The animation playing on track 0, or null.
+        // The starting animation (set in the scene), which Initialize plays on track 0.
+        [SerializeField] string _animationName;
+        public bool loop;
+
+        // The animation playing on track 0, or null; setting it names the starting animation and plays it.
         public string AnimationName
         {
             get
             {
                 TrackEntry entry = state == null ? null : state.GetCurrent(0);
                 return entry == null ? null : entry.animation.name;
+            }
+            set
+            {
+                if (_animationName == value) return;
+                _animationName = value;
+                if (state != null && !string.IsNullOrEmpty(value)) state.SetAnimation(0, value, loop);
             }
         }
 
@@ -47,6 +57,7 @@ namespace Spine.Unity
             if (state != null && !overwrite) return;
             base.Initialize(true);
             state = new AnimationState();
+            if (!string.IsNullOrEmpty(_animationName)) state.SetAnimation(0, _animationName, loop);
         }
 
         protected virtual void Update()
