@@ -509,7 +509,8 @@ public class GameController : MonoBehaviour
                                 // adventure pick
                                 if (AdventureManager.instance.menuAdventure.pickPanel.isActiveAndEnabled)
                                 {
-                                    if(!area.IsEmpty())
+                                    // Only the pets the pick view offers (advGroup shown) can be picked.
+                                    if(area.advGroup.gameObject.activeSelf)
                                         AdventureManager.instance.menuAdventure.pickPanel.PickArea(area);
                                 }
                                 // field
