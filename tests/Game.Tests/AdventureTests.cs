@@ -1,0 +1,153 @@
+using System;
+using System.IO;
+using GamePlayer;
+using Xunit;
+using REWARD = AdventureManager.REWARD;
+
+// The adventure: send pets, fight, skip, results and chests.
+public class AdventureTests : IDisposable
+{
+    readonly string data = Directory.CreateTempSubdirectory("adventure").FullName;
+    readonly Player player = new Player(TextWriter.Null);
+
+    public void Dispose()
+    {
+        player.Stop();
+    }
+
+    AdventureManager.Adventure Run { get { return AdventureManager.instance.GetAdventure(); } }
+    MenuAdventureIng Ing { get { return AdventureManager.instance.menuAdventure.ingPanel; } }
+    long Gems { get { return SeedManager.instance.GetGemAmount(); } }
+    double Seeds { get { return SeedManager.instance.seedAmount.ToRawValue(); } }
+    Cheeze.STATUS_TYPE Pet(int area) { return AreaManager.instance.GetArea(area - 1).cheeze.status; }
+
+    [Fact]
+    public void PetsGoFightComeBackAndPayTheirChests()
+    {
+        ThreePets.Open(player, data, gems: 60);
+        player.Run("press MenuController ChangeMenu 1");
+        player.Run("press Tutorial EndTutorial");
+        foreach (string pet in new[] { "area_1", "area_2", "area_2", "area_3" }) player.Run("tap " + pet);
+        Assert.Contains("pdText: Pet attack: 1.30a / Tap attack: 10", player.Run("show"));
+        player.Run("press MenuAdventurePick ButtonCallback");
+        player.Run("press Tutorial EndTutorial");
+        Assert.Equal(AdventureManager.Adventure.STATE.ING, Run.state);
+        Assert.Equal(new[] { Cheeze.STATUS_TYPE.ADVENTURE, Cheeze.STATUS_TYPE.FIELD, Cheeze.STATUS_TYPE.ADVENTURE }, new[] { Pet(1), Pet(2), Pet(3) });
+        player.Run("wait 1");
+        Assert.Contains("totalProduct: 79/sec", player.Run("show"));   // only the pet at home produces
+
+        bool helped = false;
+        for (int i = 0; i < 1500 && Run.GetCheezeHp() > 3 && !(helped && Run.buff[0].count + Run.buff[1].count + Run.buff[2].count > 0); i++)
+        {
+            if (Ing.helpIcon.interactable)
+            {
+                player.Run("press MenuAdventureIng ActiveHelper");
+                helped = true;
+            }
+            player.Run("press MenuAdventureIng ButtonCallback");
+            player.Run("wait 0.04");
+        }
+        Assert.True(helped && Ing.helperSpine.gameObject.activeSelf);
+        string screen = player.Run("show");
+        Assert.Contains("MenuAdventureIng/tapDmg/tapDmg_0: -10", screen);
+        Assert.Contains("MenuAdventureIng/buffText_", screen);
+        Assert.Contains("MenuAdventureIng/stageText: Stage ", screen);
+
+        double left = Run.GetCheezeHp();
+        player.Run("pause");
+        player.Run("sleep 1");
+        player.Run("resume");
+        Assert.True(left - Run.GetCheezeHp() >= 1);                    // time away counts
+
+        player.Run("press MenuAdventureIng UseSkipAdventure");
+        Assert.Contains("positiveText_AOS: 10", player.Run("show"));
+        player.Run("press PopupGem ButtonCallback true");
+        Assert.Equal(AdventureManager.Adventure.STATE.END, Run.state);
+        Assert.Equal(60, Gems);
+        player.Run("wait 3");
+        screen = player.Run("show");
+        Assert.Contains("MenuAdventureResult/titleText: Welcome back!", screen);
+        Assert.Contains("lastStageText: Reached stage " + Run.stage, screen);
+
+        player.Run("press Tutorial EndTutorial");
+        player.Run("press MenuAdventureResult ShowReward");
+        player.Run("wait 2");
+        Assert.Contains("titleText: Pick a reward box", player.Run("show"));
+        double seeds = Seeds;
+        player.Run("press MenuAdventureResult OpenBox 1");
+        player.Run("wait 2");
+        REWARD first = Run.rewardItem[0];
+        player.Run("press MenuAdventureResult OpenBox 2");             // this pet has chosen: nothing
+        Assert.Equal(first, Run.rewardItem[0]);
+        Assert.Equal(AdventureManager.Adventure.STATE.END, Run.state);
+        player.Run("press MenuAdventureResult OpenBox 3");
+        player.Run("wait 3");
+        Assert.Equal(AdventureManager.Adventure.STATE.EMPTY, Run.state);
+        Assert.Equal(new[] { Cheeze.STATUS_TYPE.FIELD, Cheeze.STATUS_TYPE.FIELD, Cheeze.STATUS_TYPE.FIELD }, new[] { Pet(1), Pet(2), Pet(3) });
+        Assert.Contains("SubmitScore AdventureRank " + Run.stage, ThreePets.Services.Requests);
+        Assert.Contains("titleText: Here are your rewards!", player.Run("show"));
+        REWARD[] picked = { Run.rewardItem[0], Run.rewardItem[3] };
+        Assert.Equal(60 + 3 * Array.FindAll(picked, r => r == REWARD.GEM).Length, Gems);
+        Assert.True(Seeds - seeds >= Run.rewardSeed.ToRawValue() * (1 + Multiplier(picked)));
+        Assert.Equal(Array.FindAll(picked, r => r >= REWARD.ITEM_NAMETAG && r <= REWARD.ITEM_FLOOR).Length,
+            AchievementManager.instance.GetAchievement(AchievementManager.TYPE.ADV_ITEM).value.ToRawValue(), 3);
+        int artifacts = 0;
+        foreach (var artifact in ArtifactManager.instance.GetList()) artifacts += artifact.count;
+        Assert.Equal(Array.FindAll(picked, r => r >= REWARD.ARTIFACT_0).Length, artifacts);
+
+        seeds = Seeds;
+        REWARD[] others = { Run.rewardItem[1], Run.rewardItem[2], Run.rewardItem[4], Run.rewardItem[5] };
+        long gems = Gems;
+        player.Run("press MenuAdventureResult UseExtraBonus");
+        player.Run("press PopupGem ButtonCallback true");
+        player.Run("wait 1");
+        Assert.Equal(gems - 50 + 3 * Array.FindAll(others, r => r == REWARD.GEM).Length, Gems);
+        Assert.True(Seeds - seeds >= Run.rewardSeed.ToRawValue() * Multiplier(others));
+        Assert.Contains("titleText: Adventure complete!", player.Run("show"));
+        Assert.Empty(player.Errors);
+    }
+
+    static int Multiplier(REWARD[] rewards)
+    {
+        int sum = 0;
+        foreach (REWARD r in rewards) sum += r == REWARD.SEED_1 ? 2 : r == REWARD.SEED_2 ? 3 : r == REWARD.SEED_3 ? 7 : 0;
+        return sum;
+    }
+
+    [Fact]
+    public void BusyPetsStayHomeAndShortGemsOpenNothing()
+    {
+        ThreePets.Open(player, data);
+        player.Run("wait 60");                                          // every pet needs care
+        player.Run("press MenuController ChangeMenu 1");
+        player.Run("press Tutorial EndTutorial");
+        player.Run("tap area_1");
+        Assert.Contains("pdText: Pet attack: 0 /", player.Run("show"));
+        player.Run("press MenuAdventurePick ButtonCallback");
+        Assert.Equal(AdventureManager.Adventure.STATE.EMPTY, Run.state);
+        Assert.Equal(Cheeze.STATUS_TYPE.CARE, Pet(1));
+
+        ThreePets.Shop(player, 2);                                      // care for all: the last 10 gems
+        player.Run("press MenuController ChangeMenu 1");
+        player.Run("tap area_1");
+        player.Run("press MenuAdventurePick ButtonCallback");
+        player.Run("press Tutorial EndTutorial");
+        player.Run("press MenuAdventureIng UseSkipAdventure");
+        Assert.Contains("costText_AOS: You need 10 more.", player.Run("show"));
+        player.Run("press PopupGem ButtonCallback false");
+        Assert.Equal(AdventureManager.Adventure.STATE.ING, Run.state);
+
+        player.Run("wait 63");
+        player.Run("press Tutorial EndTutorial");
+        player.Run("press MenuAdventureResult ShowReward");
+        player.Run("wait 2");
+        player.Run("press MenuAdventureResult OpenBox 0");
+        player.Run("wait 3");
+        long gems = Gems;
+        player.Run("press MenuAdventureResult UseExtraBonus");
+        Assert.Contains("costText_AOS: You need " + (50 - gems) + " more.", player.Run("show"));
+        player.Run("press PopupGem ButtonCallback false");
+        Assert.Equal(gems, Gems);
+        Assert.Contains("titleText: Here are your rewards!", player.Run("show"));
+    }
+}
