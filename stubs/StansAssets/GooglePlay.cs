@@ -143,11 +143,10 @@ public class GooglePlaySavedGamesManager : SA_Singleton<GooglePlaySavedGamesMana
     {
         Engine.Later(() =>
         {
+            // Opening a snapshot that doesn't exist yet creates it empty, as Google Play's open does.
             Stored stored;
-            GP_SpanshotLoadResult result = ReadAll().TryGetValue(name, out stored)
-                ? new GP_SpanshotLoadResult(true, "Snapshot loaded: " + name, ToSnapshot(stored))
-                : new GP_SpanshotLoadResult(false, "Snapshot not found: " + name, null);
-            ActionGameSaveLoaded?.Invoke(result);
+            if (!ReadAll().TryGetValue(name, out stored)) stored = new Stored { Title = name, Description = "", Data = "" };
+            ActionGameSaveLoaded?.Invoke(new GP_SpanshotLoadResult(true, "Snapshot loaded: " + name, ToSnapshot(stored)));
         });
     }
 

@@ -80,8 +80,9 @@ namespace UnityEngine
                 mb.started = true;
                 if (Call(mb, "Start") is IEnumerator routine) mb.StartCoroutine(routine);
             }
-            foreach (var mb in behaviours.ToArray())
-                if (mb.onEnabled && mb.started) Call(mb, "Update");
+            // A behaviour enabled during the Update pass gets its first Update next frame, as in Unity.
+            foreach (var mb in behaviours.FindAll(b => b.onEnabled && b.started))
+                if (mb.onEnabled) Call(mb, "Update");
             Coroutine.Resume(false);
             foreach (var mb in behaviours.ToArray())
                 if (mb.onEnabled && mb.started) Call(mb, "LateUpdate");
