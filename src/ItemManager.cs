@@ -117,6 +117,7 @@ public class ItemManager : MonoBehaviour {
 
     void Init() {
         chzItem = new Item[CheezeManager.instance.GetList().Length];
+        for(int i = 0; i < chzItem.Length; i++) chzItem[i] = new Item("");
     }
 
     public bool HasItem(int chzIndex, string item, int itemCode) {

@@ -260,7 +260,10 @@ public class TitleLoading : MonoBehaviour
                             {
                                 if (result1.error == null)
                                 {
+                                    // The ID keys the secure prefs that Restore writes, so it is kept.
+                                    string id = GameController.GetUniqueID();
                                     PlayerPrefs.DeleteAll();
+                                    PlayerPrefs.SetString("ID", id);
                                     CloudManager.instance.Restore((Dictionary<string, object>)Json.Deserialize(msg["data"].ToString()));
                                 }
                             });
