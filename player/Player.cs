@@ -385,13 +385,16 @@ namespace GamePlayer
             if (MinigameController.instance.isPlay()) open.Add("minigame");
             if (ShareScript.instance.isSharing) open.Add("share frame");
             if (TutorialManager.instance.isShow)
-                open.Add("tutorial " + (TutorialManager.TYPE)TutorialManager.instance.tutorialIndex);
+                open.Add("tutorial " + (TutorialManager.TYPE)TutorialManager.instance.tutorialIndex + " at " +
+                    TutorialManager.instance.GetComponent<Animator>().playedState);
             Write("open: " + (open.Count == 0 ? "-" : string.Join(", ", open)));
             var buttons = new List<string>();
             Navigation nav = ui.navigation;
             foreach (Button b in new[] { nav.questButton, nav.rewardButton, nav.careButton, nav.pubButton, AdController.instance.adButton })
                 if (b.gameObject.activeInHierarchy) buttons.Add(b.name);
             if (buttons.Count > 0) Write("buttons: " + string.Join(", ", buttons));
+            foreach (var n in UM_NotificationController.Instance.Scheduled)
+                Write(string.Format("notification in {0}s: {1}: {2}", n.seconds, n.title, n.message));
         }
 
         static IEnumerable<(string, string)> Texts(GameObject go, string path)
@@ -399,6 +402,8 @@ namespace GamePlayer
             if (!go.activeSelf) yield break;
             Text text = go.GetComponent<Text>();
             if (text != null && text.enabled && text.text.Length > 0) yield return (path, text.text);
+            Toggle toggle = go.GetComponent<Toggle>();
+            if (toggle != null) yield return (path, toggle.isOn ? "[x]" : "[ ]");
             for (int i = 0; i < go.transform.childCount; i++)
             {
                 GameObject child = go.transform.GetChild(i).gameObject;

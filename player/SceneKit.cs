@@ -34,6 +34,7 @@ namespace GamePlayer
         static readonly Dictionary<string, string> Nest = new Dictionary<string, string>
         {
             ["TitleLoading.abusePopup"] = "timeText",
+            ["Console.window"] = "displayLog scroll",
             ["Area.canvas"] = "nameText heartGroup talkGroup advGroup",
             ["Area.heartGroup"] = "heartSlider",
             ["Area.talkGroup"] = "talkText talkInput talkTail",

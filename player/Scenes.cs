@@ -126,7 +126,7 @@ namespace GamePlayer
             uic.pubArea = pubArea;
             Kit.Fill(uic);
 
-            var push = Popups(ui, book, cloud);
+            var push = Popups(ui, book, cloud, bind);
             Kit.Fill(cloud);
 
             var tutorial = Kit.Make<TutorialManager>("Tutorial", ui, fill: false);
@@ -155,6 +155,12 @@ namespace GamePlayer
             ad.adButtonTransform = (RectTransform)ad.adButton.transform;
             ad.chzSpine = Kit.Make<SkeletonAnimation>("chzSpine", ad.adButton.transform);
             Kit.Fill(ad);
+
+            // The developer's panel (hidden) and log console, which logs from the start into a window it opens on demand.
+            Kit.Make<DevPanel>("DevPanel", ui, active: false);
+            var console = Kit.Obj("LogConsole", ui, true);
+            Kit.Obj("window", console.transform, true, active: false);
+            Kit.Fill((MonoBehaviour)Kit.Carry(console, typeof(GameController).Assembly.GetType("Consolation.Console")));
 
             game.gameObject.SetActive(false);
         }
@@ -298,7 +304,7 @@ namespace GamePlayer
         }
 
         /// <summary>PopupManager's nineteen popups and the push gift popup, all closed.</summary>
-        static PopupGetPush Popups(Transform ui, MenuCollection book, CloudManager cloud)
+        static PopupGetPush Popups(Transform ui, MenuCollection book, CloudManager cloud, Action<Toggle, Action<bool>> bind)
         {
             var pm = Kit.Make<PopupManager>("Popups", ui, fill: false);
             Transform t = pm.transform;
@@ -309,6 +315,8 @@ namespace GamePlayer
             pm.popupGem = Kit.Make<PopupGem>("PopupGem", t, active: false);
             var option = Kit.Make<MenuOption>("PopupOption", t, active: false);
             pm.popupOption = option.gameObject;
+            bind(option.bgmToggle, on => option.ValueChanged());
+            bind(option.fxToggle, on => option.ValueChanged());
             cloud.objectBlock = Kit.Obj("cloudBlock", option.transform, true);
             cloud.objectBackup = Kit.Make<Button>("cloudBackup", option.transform);
             pm.popupShare = Kit.Make<PopupExit>("PopupShare", t, active: false).gameObject;
