@@ -162,7 +162,7 @@ namespace GamePlayer
             switch (words[0])
             {
                 case "tap": Tap(rest); break;
-                case "drag": Drag(Number(rest)); break;
+                case "drag": Drag(rest); break;
                 case "press": Press(rest); break;
                 case "type": Type(rest); break;
                 case "key": Key(rest); break;
@@ -212,21 +212,23 @@ namespace GamePlayer
             Frames(3);
         }
 
-        /// <summary>A finger drags vertically from the screen's middle by dy pixels (up when positive) over ten
-        /// frames, lifts, and the field glides for a second.</summary>
-        void Drag(float dy)
+        /// <summary>A finger drags from the screen's middle by dy pixels (up when positive), or by dx, dy ("DX DY";
+        /// right when dx is positive), over ten frames, lifts, and the field glides for a second.</summary>
+        void Drag(string rest)
         {
             if (!Running()) return;
+            string[] n = rest.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            var move = n.Length > 1 ? new Vector2(Number(n[0]), Number(n[1])) : new Vector2(0f, Number(rest));
             const int steps = 10;
             var start = new Vector2(Screen.width / 2f, Screen.height / 2f);
             Input.SetTouches(new Touch { fingerId = 0, position = start, phase = TouchPhase.Began });
             Step();
             for (int i = 1; i <= steps; i++)
             {
-                Input.SetTouches(new Touch { fingerId = 0, position = start + new Vector2(0f, dy * i / steps), phase = TouchPhase.Moved });
+                Input.SetTouches(new Touch { fingerId = 0, position = start + move * ((float)i / steps), phase = TouchPhase.Moved });
                 Step();
             }
-            Input.SetTouches(new Touch { fingerId = 0, position = start + new Vector2(0f, dy), phase = TouchPhase.Ended });
+            Input.SetTouches(new Touch { fingerId = 0, position = start + move, phase = TouchPhase.Ended });
             Step();
             Frames(Fps);
         }
@@ -241,9 +243,11 @@ namespace GamePlayer
             GameObject target = Find(parts[0], false);
             if (target == null) { Write("no object " + parts[0]); return; }
             string arg = parts.Length > 2 ? parts[2] : null;
-            // A hidden object's buttons are hidden too: only a page's SetActive can reach it.
+            // A hidden object's buttons are hidden too: only a page's SetActive, or an opener that a button elsewhere
+            // calls on it, can reach it.
             var receivers = new List<object>();
-            if (target.activeInHierarchy) receivers.AddRange(Components(target));
+            foreach (Component c in Components(target))
+                if (target.activeInHierarchy || Openers.Contains(c.GetType().Name + "." + parts[1])) receivers.Add(c);
             receivers.Add(target);
             foreach (object receiver in receivers)
             {
@@ -251,6 +255,9 @@ namespace GamePlayer
             }
             Write((target.activeInHierarchy ? "no method " : "hidden, so no button for ") + parts[1] + (arg == null ? "()" : "(" + arg + ")") + " on " + parts[0]);
         }
+
+        // Methods that a button elsewhere in the scene calls on a hidden popup to open it ("Class.Method").
+        static readonly HashSet<string> Openers = new HashSet<string> { "PopupPubLock.Show" };
 
         bool Call(object receiver, string name, string arg)
         {
