@@ -84,7 +84,7 @@ namespace GamePlayer
             "MenuController.page", "MenuController.unfoldBtn", "MenuCollection.detailPanel",
             "MenuCollection.artifactContentPanel", "MinigameController.minigamePanel", "ShareScript.fieldShare",
             "ShareScript.petShare", "ShareScript.pubShare", "Minigame_02.arrowArray", "Minigame_02.effect",
-            "MenuAdventureIng.buffText", "MenuAdventurePick.chzIcon",
+            "MenuAdventureIng.buffText", "MenuAdventurePick.chzIcon", "MenuCollectionChz.newBadge",
         };
 
         static readonly Type[] UiTypes =
