@@ -69,7 +69,8 @@ namespace GamePlayer
         }
 
         /// <summary>The fruit-juggling minigame: the pet, three fruits (Rigidbody2D, Image, BoxCollider2D) that start
-        /// hidden, their arrows and fever effects, and a floor whose CollisionRepoter reports fruits that fall.</summary>
+        /// hidden, their arrows and fever effects, a floor whose CollisionRepoter reports fruits that fall, and the
+        /// side walls.</summary>
         static GameObject Minigame02()
         {
             var game = Kit.Make<Minigame_02>("Minigame_02", null, fill: false, ui: true);
@@ -79,6 +80,7 @@ namespace GamePlayer
             for (int i = 0; i < 3; i++)
             {
                 var item = Kit.Make<Image>("item_" + i, game.itemGroup, active: false);
+                item.rectTransform.sizeDelta = new Vector2(80f, 80f);   // a tap within a fruit's width hits it
                 item.gameObject.AddComponent<Rigidbody2D>();
                 item.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(80f, 80f);
                 game.itemArray[i] = item.rectTransform;
@@ -87,6 +89,12 @@ namespace GamePlayer
             floor.transform.localPosition = new Vector3(0f, -660f, 0f);
             floor.AddComponent<BoxCollider2D>().size = new Vector2(720f, 40f);
             floor.AddComponent<CollisionRepoter>().receivedObject = game.gameObject;
+            foreach (float x in new[] { -380f, 380f })   // the screen's sides keep the fruits in play
+            {
+                var wall = Kit.Obj(x < 0 ? "wallLeft" : "wallRight", game.itemGroup, true);
+                wall.transform.localPosition = new Vector3(x, 0f, 0f);
+                wall.AddComponent<BoxCollider2D>().size = new Vector2(40f, 4000f);
+            }
             game.chz = Kit.Make<SkeletonAnimation>("chz", game.transform);
             game.chz.transform.localPosition = new Vector3(0f, -450f, 1f);
             Kit.Fill(game);

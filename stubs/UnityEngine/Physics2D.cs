@@ -1,6 +1,6 @@
 // Stand-in for Unity's 2D physics: BoxCollider2D, Rigidbody2D (moved each frame by velocity and gravity unless
-// kinematic; no collision response), OnCollisionEnter2D when a body's collider starts touching another,
-// Physics2D.GetRayIntersection, RaycastHit2D, Collision2D and LayerMask.NameToLayer.
+// kinematic; a collider without a body stops it, with no bounce), OnCollisionEnter2D when a body's collider starts
+// touching another, Physics2D.GetRayIntersection, RaycastHit2D, Collision2D and LayerMask.NameToLayer.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -88,6 +88,30 @@ namespace UnityEngine
             return new RaycastHit2D { collider = best };
         }
 
+        /// <summary>A body that has run into a collider without a body is pushed back out along the shallower axis and
+        /// loses its speed into it (a wall or a floor holds it; the default material does not bounce).</summary>
+        static void Stop(Rigidbody2D body, BoxCollider2D box, BoxCollider2D wall)
+        {
+            box.Bounds(out Vector2 amin, out Vector2 amax);
+            wall.Bounds(out Vector2 bmin, out Vector2 bmax);
+            float left = amax.x - bmin.x, right = bmax.x - amin.x, down = amax.y - bmin.y, up = bmax.y - amin.y;
+            float dx = left < right ? -left : right, dy = down < up ? -down : up;
+            Vector3 p = body.transform.position;
+            Vector2 v = body.velocity;
+            if (System.Math.Abs(dx) < System.Math.Abs(dy))
+            {
+                p.x += dx;
+                if (v.x * (left < right ? 1 : -1) > 0) v.x = 0;
+            }
+            else
+            {
+                p.y += dy;
+                if (v.y * (down < up ? 1 : -1) > 0) v.y = 0;
+            }
+            body.transform.position = p;
+            body.velocity = v;
+        }
+
         /// <summary>One frame: moves the bodies, then sends OnCollisionEnter2D for each pair that starts touching.</summary>
         internal static void Step()
         {
@@ -98,6 +122,10 @@ namespace UnityEngine
                 if (!body.Moves) continue;
                 body.velocity = body.velocity + new Vector2(0, Gravity * body.gravityScale * dt);
                 body.transform.position = body.transform.position + (Vector3)(body.velocity * dt);
+                var box = body.GetComponent<BoxCollider2D>();
+                if (box == null || !box.Live) continue;
+                foreach (var other in Engine.colliders)
+                    if (other != box && other.Live && other.GetComponent<Rigidbody2D>() == null && box.Overlaps(other)) Stop(body, box, other);
             }
             var pairs = new List<(BoxCollider2D, BoxCollider2D)>();
             foreach (var body in bodies)
