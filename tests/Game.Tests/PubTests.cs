@@ -1,0 +1,160 @@
+using System;
+using System.IO;
+using GamePlayer;
+using UnityEngine;
+using Xunit;
+
+// Issue 10: the collection book, the pub showroom and dressing up.
+public class PubTests : IDisposable
+{
+    readonly string data = Directory.CreateTempSubdirectory("pub").FullName;
+    readonly Player player = new Player(TextWriter.Null);
+
+    public void Dispose()
+    {
+        player.Stop();
+    }
+
+    /// <summary>Calls pets into the next plots up to count, opening rows as they fill (a seed gift pays for them).</summary>
+    internal static void Pets(Player p, int count)
+    {
+        var areas = AreaManager.instance;
+        if (areas.openArea == 0)
+        {
+            p.Run("press Tutorial EndTutorial");
+            p.Run("tap area_1");
+            p.Run("press PopupGetCheeze ButtonCallback true");
+            p.Run("wait 8");
+            p.Run("press PopupGetCheeze ButtonCallback true");
+            p.Run("press Tutorial EndTutorial");
+            p.Run("push {\"message\":\"seeds\",\"seed\":\"2e18\",\"name\":\"Gift\",\"desc\":\"Seeds\"}");
+            p.Run("press PopupGetPush GetReward");
+            p.Run("key Escape");
+        }
+        while (areas.openArea < count)
+        {
+            if (TutorialManager.instance.isShow) p.Run("press Tutorial EndTutorial");
+            if (areas.openArea == areas.openHeight * 3)
+            {
+                p.Run("press GameController LineOpen");
+                p.Run("press PopupLineOpen ButtonCallback true");
+            }
+            if (areas.openArea >= 3) p.Run("drag -300");
+            p.Run("tap area_" + (areas.openArea + 1));
+            p.Run("press PopupGetCheeze ButtonCallback true");
+            p.Run("wait 8");
+            p.Run("press PopupGetCheeze ButtonCallback true");
+            p.Run("key Escape");
+            p.Run("wait 1");
+        }
+        if (TutorialManager.instance.isShow) p.Run("press Tutorial EndTutorial");
+    }
+
+    [Fact]
+    public void BookShowsOwnedAndLockedPetsAndArtifactsAndClearsTheBadgeOnceSeen()
+    {
+        player.Launch(data);
+        Pets(player, 1);
+        Cheeze pet = AreaManager.instance.GetArea(0).cheeze;
+        int n = CheezeManager.instance.GetIndexOfCheeze(pet) + 1, locked = n == 1 ? 2 : 1;
+
+        string screen = player.Run("press MenuController ChangeMenu 2") + player.Run("show");
+        Assert.Contains("chzContentPanel/MenuCollectionChz(Clone)/numberText: No.039", screen);
+        Transform cells = UIController.instance.menus[2].GetComponent<MenuCollection>().chzContentPanel;
+        MenuCollectionChz own = cells.GetChild(n - 1).GetComponent<MenuCollectionChz>();
+        MenuCollectionChz other = cells.GetChild(locked - 1).GetComponent<MenuCollectionChz>();
+        Assert.Same(own.animUnlock, own.button.animator.runtimeAnimatorController);
+        Assert.Same(other.animLock, other.button.animator.runtimeAnimatorController);
+        Assert.True(own.newBadge.activeSelf);
+        Assert.False(other.newBadge.activeSelf);
+
+        screen = player.Run("press MenuCollectionChz(Clone)#" + n + " ViewDetail") + player.Run("show");
+        Assert.Contains(string.Format("detailTitle: {0:D3}.{1}", n, pet.GetName()), screen);
+        Assert.False(own.newBadge.activeSelf);
+        Assert.False(UIController.instance.menuController.badgeBook.activeSelf);
+        screen = player.Run("press MenuCollectionChz(Clone)#" + locked + " ViewDetail") + player.Run("show");
+        Assert.Contains(string.Format("detailTitle: {0:D3}.??????", locked), screen);
+
+        player.Run("press tab_artifact isOn true");
+        screen = player.Run("wait 0.1") + player.Run("show");
+        Assert.Equal(7, screen.Split("MenuCollectionArtifact(Clone)/titleText:").Length - 1);
+        Assert.Contains("titleText: Golden Acorn", screen);
+        Assert.DoesNotContain("countText", screen);   // none found yet: no count, no effect
+    }
+
+    [Fact]
+    public void PubOpensAtNinePetsAndSwipesBetweenThem()
+    {
+        player.Launch(data);
+        Pets(player, 8);
+        player.Run("press PopupPubLock Show");
+        Assert.Contains("PopupPubLock/descText: Raise 1 more pets to open this.", player.Run("show"));
+        player.Run("key Escape");
+        Pets(player, 9);
+
+        player.Run("press GameController TransPub");
+        string first = AreaManager.instance.GetArea(0).cheeze.GetName();
+        Assert.Contains("pubPanel/pubAreaName: " + first, player.Run("show"));
+        player.Run("drag -300 0");
+        int index = GameController.instance.pubAreaIndex;
+        Assert.True(index > 0);
+        Assert.Contains("pubPanel/pubAreaName: " + AreaManager.instance.GetArea(index).cheeze.GetName(), player.Run("show"));
+        player.Run("drag 2000 0");
+        Assert.Contains("pubPanel/pubAreaName: " + first, player.Run("show"));
+
+        player.Run("press GameController TransMain");
+        Assert.Contains("mode: FIELD", player.Run("show"));
+        Assert.Same(AreaManager.instance.GetArea(8).transform, AreaManager.instance.GetArea(8).cheeze.transform.parent);
+    }
+
+    [Fact]
+    public void DressingUpPaysCoinsOrGemsAndEquippedItemsRaiseProduction()
+    {
+        player.Launch(data);
+        Pets(player, 9);
+        player.Run("push {\"message\":\"coins\",\"coin\":1000,\"name\":\"Gift\",\"desc\":\"Coins\"}");
+        player.Run("press PopupGetPush GetReward");
+        player.Run("push {\"message\":\"gems\",\"crystal\":30,\"name\":\"Gift\",\"desc\":\"Gems\"}");
+        player.Run("press PopupGetPush GetReward");
+        player.Run("press GameController TransPub");
+        player.Run("press CostumePanel SetActive true");
+        Area area = UIController.instance.pubArea.area;
+        Assert.Contains("costumePanel/CostumeItem(Clone)/costText: 300", player.Run("show"));
+        Transform costumes = UIController.instance.pubArea.costumePanel.costumePanel;
+        for (int i = 0; i < costumes.childCount; i++) Assert.NotNull(costumes.GetChild(i).GetComponent<CostumeItem>().itemIcon.sprite);
+
+        player.Run("press costumePanel/CostumeItem(Clone)#3 Preview");   // try on, then close: it comes off
+        Assert.Equal("costume_003", area.cheeze.spine.skeleton.skin.name);
+        player.Run("press CostumePanel SetActive false");
+        Assert.Equal("costume_001", area.cheeze.spine.skeleton.skin.name);
+
+        player.Run("press CostumePanel SetActive true");
+        player.Run("press costumePanel/CostumeItem(Clone)#2 Buy");
+        player.Run("press PopupCoin ButtonCallback true");
+        player.Run("press costumePanel/CostumeItem(Clone)#5 Buy");      // 50 gems, 40 held: the offer for more
+        string screen = player.Run("show");
+        Assert.Contains("costText_AOS: You need 10 more.", screen);
+        Assert.Contains("gems 40, coins 700,", screen);
+        player.Run("press PopupGem ButtonCallback false");
+        Assert.True(ItemManager.instance.HasItem(area.chzIndex, "costume", 2));
+        Assert.False(ItemManager.instance.HasItem(area.chzIndex, "costume", 5));
+
+        player.Run("press btnToggle_1 isOn true");
+        player.Run("press nametagPanel/CostumeItem(Clone)#4 Buy");
+        player.Run("press PopupGem ButtonCallback true");
+        player.Run("press nametagPanel/CostumeItem(Clone)#4 Equip");
+        Assert.Equal(4, area.cheeze.nametag);
+        Assert.Equal(1.2f, area.GetItemBonus(), 3);                       // one item, and code 4's own bonus
+
+        player.Run("press btnToggle_3 isOn true");
+        player.Run("press decoPanel/CostumeItem(Clone)#2 Buy");
+        player.Run("press PopupCoin ButtonCallback true");
+        player.Run("press decoPanel/CostumeItem(Clone)#2 Equip");
+        Assert.Equal(1.3f, area.GetItemBonus(), 3);
+        PubArea pub = UIController.instance.pubArea;
+        Assert.Equal(Google2u.ItemDecoOrder.Instance.GetRow("deco_002")._DecoOrder + area.cheeze.GetComponent<Renderer>().sortingOrder,
+            pub.deco.GetComponent<Renderer>().sortingOrder);
+        Assert.Contains("gems 20, coins 500,", player.Run("show"));
+        Assert.Empty(player.Errors);
+    }
+}
