@@ -27,7 +27,6 @@ namespace GamePlayer
         public int LaunchFrames = 30 * Fps;
 
         readonly TextWriter output;
-        readonly List<Binding> bindings = new List<Binding>();
         bool paused;
 
         /// <summary>Errors and exceptions the game logged since the launch.</summary>
@@ -42,20 +41,12 @@ namespace GamePlayer
             this.output = output ?? Console.Out;
         }
 
-        sealed class Binding
-        {
-            public Toggle toggle;
-            public bool isOn;
-            public Action<bool> changed;
-        }
-
         /// <summary>Starts the game on the data folder: a new process's state, the Parse stand-in, the prefabs and
         /// the scenes; loads scene 0 and runs frames until the field shows (or the title stops on an error).</summary>
         public void Launch(string dataDir)
         {
             Engine.Reset();
             Errors.Clear();
-            bindings.Clear();
             paused = false;
             Directory.CreateDirectory(dataDir);
             DataDir = Path.GetFullPath(dataDir);
@@ -68,7 +59,7 @@ namespace GamePlayer
 
             Prefabs.Register();
             SceneManager.RegisterScene(0, Scenes.Title);
-            SceneManager.RegisterScene(1, () => Scenes.Game(Bind));
+            SceneManager.RegisterScene(1, Scenes.Game);
             SceneManager.LoadScene(0);
             Stopped = false;
 
@@ -99,29 +90,11 @@ namespace GamePlayer
             return title && (title.abusePopup.activeSelf || title.loadingLabel.text == "Loading Error");
         }
 
-        void Bind(Toggle toggle, Action<bool> changed)
-        {
-            bindings.Add(new Binding { toggle = toggle, isOn = toggle.isOn, changed = changed });
-        }
-
-        /// <summary>One frame; then the scene's toggle events (a tab toggle shows its page) as Unity sends them.</summary>
+        /// <summary>One frame.</summary>
         public void Step()
         {
             try { Engine.Frame(); }
             catch (Exception e) { Write("exception in frame: " + e); }
-            Sync();
-        }
-
-        void Sync()
-        {
-            bindings.RemoveAll(b => !b.toggle);
-            foreach (var b in bindings.ToArray())
-            {
-                if (b.toggle.isOn == b.isOn) continue;
-                b.isOn = b.toggle.isOn;
-                try { b.changed(b.isOn); }
-                catch (Exception e) { Write("exception in toggle " + b.toggle.name + ": " + e); }
-            }
         }
 
         public void Frames(int n)

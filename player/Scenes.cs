@@ -28,8 +28,8 @@ namespace GamePlayer
             Kit.Make<SDKLoader>("SDKLoader", null);
         }
 
-        /// <summary>Scene 1: the game. bind wires a tab toggle to what its onValueChanged did in the scene.</summary>
-        public static void Game(Action<Toggle, Action<bool>> bind)
+        /// <summary>Scene 1: the game.</summary>
+        public static void Game()
         {
             // The field camera: 12.8 world units high, at the bottom of the field's scroll range.
             var camObject = Kit.Obj("Main Camera");
@@ -84,7 +84,7 @@ namespace GamePlayer
             uic.mainPanel = mainPanel.gameObject;
             uic.fieldModePanel = Kit.Obj("fieldModePanel", mainPanel.transform, true);
             uic.navigation = Kit.Make<Navigation>("Navigation", uic.fieldModePanel.transform);
-            PetMode(uic, mainPanel.transform, bind);
+            PetMode(uic, mainPanel.transform);
 
             var menu = Kit.Make<MenuController>("MenuController", mainPanel.transform, fill: false);
             menu.rtTransform = (RectTransform)menu.transform;
@@ -98,7 +98,7 @@ namespace GamePlayer
             Kit.Fill(upgrade);
             var menuAdventure = Adventure(menu.page.transform, mainPanel.transform);
             adventure.menuAdventure = menuAdventure;
-            var book = Book(menu.page.transform, bind);
+            var book = Book(menu.page.transform);
             var shop = Kit.Make<MenuShop>("MenuShop", menu.page.transform, active: false, fill: false);
             shop.shopPanels = new List<MenuShopPanel>();
             for (int i = 0; i < 3; i++) shop.shopPanels.Add(Kit.Make<MenuShopPanel>("shopPanel_" + i, shop.transform));
@@ -115,7 +115,7 @@ namespace GamePlayer
 
             var pubPanel = Kit.Obj("pubPanel", uic.transform, true, active: false).AddComponent<CanvasGroup>();
             uic.pubPanel = pubPanel.gameObject;
-            var costume = Costume(pubPanel.transform, bind);
+            var costume = Costume(pubPanel.transform);
             pubArea.costumePanel = costume;
             Kit.Fill(pubArea);
             Kit.Make<MinigamePanel>("MinigamePanel", pubPanel.transform, active: false);
@@ -126,7 +126,7 @@ namespace GamePlayer
             uic.pubArea = pubArea;
             Kit.Fill(uic);
 
-            var push = Popups(ui, book, cloud, bind);
+            var push = Popups(ui, book, cloud);
             Kit.Fill(cloud);
 
             var tutorial = Kit.Make<TutorialManager>("Tutorial", ui, fill: false);
@@ -190,7 +190,7 @@ namespace GamePlayer
 
         /// <summary>Pet mode: petModePanel's child 1 (status) and child 3 (care) are the tab toggles the code turns
         /// on; each tab toggle shows its page.</summary>
-        static void PetMode(UIController uic, Transform parent, Action<Toggle, Action<bool>> bind)
+        static void PetMode(UIController uic, Transform parent)
         {
             var panel = Kit.Obj("petModePanel", parent, true, active: false);
             uic.petModePanel = panel;
@@ -210,9 +210,9 @@ namespace GamePlayer
             carePage.toggleAnimator = care.animator;
             Kit.Fill(carePage);
 
-            bind(status, on => statusPage.gameObject.SetActive(on));
-            bind(lvup, on => lvupPage.gameObject.SetActive(on));
-            bind(care, on => carePage.gameObject.SetActive(on));
+            status.onValueChanged.AddListener(statusPage.gameObject.SetActive);
+            lvup.onValueChanged.AddListener(lvupPage.gameObject.SetActive);
+            care.onValueChanged.AddListener(carePage.gameObject.SetActive);
         }
 
         static Toggle Tab(string name, GameObject parent, ToggleGroup group)
@@ -275,20 +275,20 @@ namespace GamePlayer
         }
 
         /// <summary>The collection book with its two tabs (pets, artifacts).</summary>
-        static MenuCollection Book(Transform page, Action<Toggle, Action<bool>> bind)
+        static MenuCollection Book(Transform page)
         {
             var book = Kit.Make<MenuCollection>("MenuCollection", page, active: false);
             var group = book.gameObject.AddComponent<ToggleGroup>();
             Toggle pets = Tab("tab_chz", book.gameObject, group);
             Toggle artifacts = Tab("tab_artifact", book.gameObject, group);
             pets.isOn = true;
-            bind(pets, on => { book.chzContentPanel.gameObject.SetActive(on); if (on) book.CheckChzBadge(); });
-            bind(artifacts, on => { book.artifactContentPanel.gameObject.SetActive(on); if (on) book.CheckArtifactBadge(); });
+            pets.onValueChanged.AddListener(on => { book.chzContentPanel.gameObject.SetActive(on); if (on) book.CheckChzBadge(); });
+            artifacts.onValueChanged.AddListener(on => { book.artifactContentPanel.gameObject.SetActive(on); if (on) book.CheckArtifactBadge(); });
             return book;
         }
 
         /// <summary>The pub's costume panel: five tabs (costume, name tag, floor, deco, house), each showing its page.</summary>
-        static CostumePanel Costume(Transform parent, Action<Toggle, Action<bool>> bind)
+        static CostumePanel Costume(Transform parent)
         {
             var panel = Kit.Make<CostumePanel>("CostumePanel", parent, active: false, fill: false);
             var group = panel.gameObject.AddComponent<ToggleGroup>();
@@ -301,7 +301,7 @@ namespace GamePlayer
                 panel.btnToggle[i].isOn = i == 0;
                 pages[i] = Kit.Obj(names[i], panel.transform, true, active: i == 0).transform;
                 Transform page = pages[i];
-                bind(panel.btnToggle[i], on => { page.gameObject.SetActive(on); panel.SelectTap(); });
+                panel.btnToggle[i].onValueChanged.AddListener(on => { page.gameObject.SetActive(on); panel.SelectTap(); });
             }
             panel.costumePanel = pages[0];
             panel.nametagPanel = pages[1];
@@ -312,7 +312,7 @@ namespace GamePlayer
         }
 
         /// <summary>PopupManager's nineteen popups and the push gift popup, all closed.</summary>
-        static PopupGetPush Popups(Transform ui, MenuCollection book, CloudManager cloud, Action<Toggle, Action<bool>> bind)
+        static PopupGetPush Popups(Transform ui, MenuCollection book, CloudManager cloud)
         {
             var pm = Kit.Make<PopupManager>("Popups", ui, fill: false);
             Transform t = pm.transform;
@@ -323,8 +323,8 @@ namespace GamePlayer
             pm.popupGem = Kit.Make<PopupGem>("PopupGem", t, active: false);
             var option = Kit.Make<MenuOption>("PopupOption", t, active: false);
             pm.popupOption = option.gameObject;
-            bind(option.bgmToggle, on => option.ValueChanged());
-            bind(option.fxToggle, on => option.ValueChanged());
+            option.bgmToggle.onValueChanged.AddListener(on => option.ValueChanged());
+            option.fxToggle.onValueChanged.AddListener(on => option.ValueChanged());
             cloud.objectBlock = Kit.Obj("cloudBlock", option.transform, true);
             cloud.objectBackup = Kit.Make<Button>("cloudBackup", option.transform);
             pm.popupShare = Kit.Make<PopupExit>("PopupShare", t, active: false).gameObject;

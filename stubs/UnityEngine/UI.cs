@@ -1,6 +1,6 @@
 // Stand-in for Unity's UI components (UnityEngine.UI and CanvasGroup), which hold their state and draw nothing:
-// Graphic, Text, Image, RawImage, Selectable, Button (onClick), Toggle and ToggleGroup, Slider, InputField,
-// Scrollbar.
+// Graphic, Text, Image, RawImage, Selectable, Button (onClick), Toggle (onValueChanged) and ToggleGroup, Slider,
+// InputField, Scrollbar.
 using System;
 using System.Collections.Generic;
 
@@ -81,20 +81,32 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable
     {
+        public sealed class ToggleEvent
+        {
+            readonly List<Action<bool>> listeners = new List<Action<bool>>();
+            public void AddListener(Action<bool> call) { listeners.Add(call); }
+            public void Invoke(bool value) { foreach (var call in listeners.ToArray()) call(value); }
+        }
+
         [SerializeField] bool m_IsOn;
         [SerializeField] ToggleGroup m_Group;
+        readonly ToggleEvent m_OnValueChanged = new ToggleEvent();
 
         public ToggleGroup group { get { return m_Group; } set { m_Group = value; } }
+        public ToggleEvent onValueChanged { get { return m_OnValueChanged; } }
 
-        /// <summary>Turning a grouped toggle on turns the group's other active toggles off.</summary>
+        /// <summary>A change raises onValueChanged at once; turning a grouped toggle on first turns the group's other
+        /// active toggles off (each raising its own).</summary>
         public bool isOn
         {
             get { return m_IsOn; }
             set
             {
+                if (value == m_IsOn) return;
                 m_IsOn = value;
                 if (value && m_Group != null)
-                    foreach (var t in m_Group.Toggles()) if (t != this) t.m_IsOn = false;
+                    foreach (var t in m_Group.Toggles()) if (t != this) t.isOn = false;
+                m_OnValueChanged.Invoke(value);
             }
         }
     }
