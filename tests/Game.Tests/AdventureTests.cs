@@ -1,30 +1,20 @@
 using System;
-using System.IO;
-using GamePlayer;
 using Xunit;
 using REWARD = AdventureManager.REWARD;
 
 // The adventure: send pets, fight, skip, results and chests.
-public class AdventureTests : IDisposable
+public class AdventureTests : PlayerTest
 {
-    readonly string data = Directory.CreateTempSubdirectory("adventure").FullName;
-    readonly Player player = new Player(TextWriter.Null);
-
-    public void Dispose()
-    {
-        player.Stop();
-    }
-
     AdventureManager.Adventure Run { get { return AdventureManager.instance.GetAdventure(); } }
     MenuAdventureIng Ing { get { return AdventureManager.instance.menuAdventure.ingPanel; } }
-    long Gems { get { return SeedManager.instance.GetGemAmount(); } }
-    double Seeds { get { return SeedManager.instance.seedAmount.ToRawValue(); } }
     Cheeze.STATUS_TYPE Pet(int area) { return AreaManager.instance.GetArea(area - 1).cheeze.status; }
 
     [Fact]
     public void PetsGoFightComeBackAndPayTheirChests()
     {
-        ThreePets.Open(player, data, gems: 60);
+        Start();
+        Pets(3, "20000");
+        Gift("crystal", "60");
         player.Run("press MenuController ChangeMenu 1");
         player.Run("press Tutorial EndTutorial");
         foreach (string pet in new[] { "area_1", "area_2", "area_2", "area_3" }) player.Run("tap " + pet);
@@ -32,6 +22,7 @@ public class AdventureTests : IDisposable
         player.Run("press MenuAdventurePick ButtonCallback");
         player.Run("press Tutorial EndTutorial");
         Assert.Equal(AdventureManager.Adventure.STATE.ING, Run.state);
+        Run.helperEvent = 5;   // the early draw of the helper (5-9 s, else 25-49 s): back before care is due
         Assert.Equal(new[] { Cheeze.STATUS_TYPE.ADVENTURE, Cheeze.STATUS_TYPE.FIELD, Cheeze.STATUS_TYPE.ADVENTURE }, new[] { Pet(1), Pet(2), Pet(3) });
         player.Run("wait 1");
         Assert.Contains("totalProduct: 79/sec", player.Run("show"));   // only the pet at home produces
@@ -84,7 +75,7 @@ public class AdventureTests : IDisposable
         player.Run("wait 3");
         Assert.Equal(AdventureManager.Adventure.STATE.EMPTY, Run.state);
         Assert.Equal(new[] { Cheeze.STATUS_TYPE.FIELD, Cheeze.STATUS_TYPE.FIELD, Cheeze.STATUS_TYPE.FIELD }, new[] { Pet(1), Pet(2), Pet(3) });
-        Assert.Contains("SubmitScore AdventureRank " + Run.stage, ThreePets.Services.Requests);
+        Assert.Contains("SubmitScore AdventureRank " + Run.stage, UM_GameServiceManager.Instance.Requests);
         Assert.Contains("titleText: Here are your rewards!", player.Run("show"));
         REWARD[] picked = { Run.rewardItem[0], Run.rewardItem[3] };
         Assert.Equal(60 + 3 * Array.FindAll(picked, r => r == REWARD.GEM).Length, Gems);
@@ -117,7 +108,8 @@ public class AdventureTests : IDisposable
     [Fact]
     public void BusyPetsStayHomeAndShortGemsOpenNothing()
     {
-        ThreePets.Open(player, data);
+        Start();
+        Pets(3, "20000");
         player.Run("wait 60");                                          // every pet needs care
         player.Run("press MenuController ChangeMenu 1");
         player.Run("press Tutorial EndTutorial");
@@ -127,7 +119,7 @@ public class AdventureTests : IDisposable
         Assert.Equal(AdventureManager.Adventure.STATE.EMPTY, Run.state);
         Assert.Equal(Cheeze.STATUS_TYPE.CARE, Pet(1));
 
-        ThreePets.Shop(player, 2);                                      // care for all: the last 10 gems
+        Shop(2);                                      // care for all: the last 10 gems
         player.Run("press MenuController ChangeMenu 1");
         player.Run("tap area_1");
         player.Run("press MenuAdventurePick ButtonCallback");

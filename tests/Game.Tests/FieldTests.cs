@@ -1,53 +1,9 @@
-using System;
-using System.IO;
-using GamePlayer;
 using Xunit;
 
-// What a person does on the farm, typed as taps and presses.
-static class Farm
-{
-    /// <summary>A fresh launch past the intro.</summary>
-    public static Player Start(string data)
-    {
-        var player = new Player(TextWriter.Null);
-        player.Launch(data);
-        player.Run("press Tutorial EndTutorial");
-        return player;
-    }
-
-    /// <summary>Calls a pet to the plot, keeps its name and goes back to the field.</summary>
-    public static void CallPet(Player player, string plot)
-    {
-        player.Run("tap " + plot);
-        player.Run("press PopupGetCheeze ButtonCallback true");
-        player.Run("wait 8");
-        player.Run("press PopupGetCheeze ButtonCallback true");
-        player.Run("press Tutorial EndTutorial");
-        player.Run("key Escape");
-        player.Run("wait 1");
-        player.Run("press Tutorial EndTutorial");
-    }
-
-    /// <summary>A pushed gift of 30000 seconds of the pets' production.</summary>
-    public static void Gift(Player player)
-    {
-        player.Run("push {\"message\":\"seeds\",\"seed\":30000,\"name\":\"Gift\",\"desc\":\"Seeds\"}");
-        player.Run("wait 0.1");
-        player.Run("press PopupGetPush GetReward");
-    }
-}
-
 // Issue 6, the field: harvest, production, new pets and names, new lines, scrolling.
-public class FieldTests : IDisposable
+public class FieldTests : PlayerTest
 {
-    readonly string data = Directory.CreateTempSubdirectory("field").FullName;
-    Player player;
-
-    public FieldTests() { player = Farm.Start(data); }
-
-    public void Dispose() { player.Stop(); }
-
-    static double Seeds() { return SeedManager.instance.seedAmount.ToRawValue(); }
+    public FieldTests() { Start(); }
 
     [Fact]
     public void TheBasketPaysItsYieldAndIgnoresTapsFasterThanTheTouchDelay()
@@ -64,7 +20,7 @@ public class FieldTests : IDisposable
         Assert.Equal("2", AchievementManager.instance.GetAchievement(AchievementManager.TYPE.TAP_COUNT).value.ToUnitString());
         Assert.Equal("20", AchievementManager.instance.GetAchievement(AchievementManager.TYPE.TAP_PRODUCT).value.ToUnitString());
 
-        Farm.CallPet(player, "area_1");
+        CallPet(1);
         QuestManager.Quest quest = QuestManager.instance.GetQuest((int)QuestManager.TYPE.PLAYER_PRODUCT);
         quest.NoticeQuest(AreaManager.instance.GetArea(0));
         quest.Accept();
@@ -75,12 +31,12 @@ public class FieldTests : IDisposable
     [Fact]
     public void PetsProduceEverySecondAndThrowSeedsWhenTheyProduce()
     {
-        Farm.CallPet(player, "area_1");
-        double before = Seeds();
+        CallPet(1);
+        double before = Seeds;
         player.Run("wait 10");
 
         Assert.Contains("upperBar/totalProduct: 10/sec", player.Run("show"));
-        Assert.InRange(Seeds() - before, 99.5, 100.5);
+        Assert.InRange(Seeds - before, 99.5, 100.5);
         Assert.Equal("pd_001", AreaManager.instance.GetArea(0).cheeze.spine.AnimationName);
         UnityEngine.Transform thrown = Basket.instance.seedGroup;
         bool byPet = false;
@@ -111,9 +67,9 @@ public class FieldTests : IDisposable
 
         player.Run("tap area_2");
         Assert.Contains("beforePanel/bigCostText: 822", player.Run("show"));
-        double before = Seeds();
+        double before = Seeds;
         player.Run("press PopupGetCheeze ButtonCallback true");   // too few seeds
-        Assert.True(Seeds() >= before);
+        Assert.True(Seeds >= before);
         Assert.True(AreaManager.instance.GetArea(1).IsEmpty());
         Assert.Contains("open: -", player.Run("show"));
 
@@ -127,7 +83,7 @@ public class FieldTests : IDisposable
     [Fact]
     public void ARenameCostsFiveGemsAndAShortWalletOffersMoreGems()
     {
-        Farm.CallPet(player, "area_1");
+        CallPet(1);
         player.Run("tap area_1");
         player.Run("press PetModeStatus ChangeName");
         Assert.Contains("descText_AOS: Spend gems?", player.Run("show"));
@@ -155,15 +111,15 @@ public class FieldTests : IDisposable
     [Fact]
     public void ALineOpensOnceItsThreePlotsAreFilled()
     {
-        Farm.CallPet(player, "area_1");
+        CallPet(1);
         player.Run("press GameController LineOpen");
         Assert.Contains("moreChzLabel: Raise 2 more pets to open this.", player.Run("show"));
         player.Run("press PopupLineOpen ButtonCallback true");
         Assert.Equal(1, AreaManager.instance.openHeight);
 
-        Farm.Gift(player);
-        Farm.CallPet(player, "area_2");
-        Farm.CallPet(player, "area_3");
+        Gift("seed", "30000");
+        CallPet(2);
+        CallPet(3);
         player.Run("press GameController LineOpen");
         player.Run("press PopupLineOpen ButtonCallback true");
         AreaManager areas = AreaManager.instance;
@@ -184,7 +140,7 @@ public class FieldTests : IDisposable
     [Fact]
     public void DragsStayWithinTheFieldAndSideButtonsMoveTheCamera()
     {
-        Farm.CallPet(player, "area_1");
+        CallPet(1);
         player.Run("drag -2000");
         Assert.Contains("camera at y 6.4", player.Run("show"));
         player.Run("drag 2000");

@@ -1,25 +1,15 @@
 using System;
-using System.IO;
-using GamePlayer;
 using UnityEngine;
 using Xunit;
 
 // Issue 11: the pub minigame (Minigame_02), its double reward, tickets and the interstitial.
-public class MinigameTests : IDisposable
+public class MinigameTests : PlayerTest
 {
-    readonly string data = Directory.CreateTempSubdirectory("minigame").FullName;
-    readonly Player player = new Player(TextWriter.Null);
-
-    public void Dispose()
-    {
-        player.Stop();
-    }
-
     /// <summary>Nine pets, the pub and its minigame page, past their tutorials.</summary>
     void OpenPub()
     {
-        player.Launch(data);
-        PubTests.Pets(player, 9);
+        Start();
+        Pets(9, "2e18");
         player.Run("press GameController TransPub");
         player.Run("press Tutorial EndTutorial");
         player.Run("press MinigamePanel SetActive true");
@@ -135,8 +125,7 @@ public class MinigameTests : IDisposable
         player.Run("press PopupTicketShop ButtonCallback 1");       // 15 gems, 10 held
         Assert.Contains("costText_AOS: You need 5 more.", player.Run("show"));
         player.Run("press PopupGem ButtonCallback false");
-        player.Run("push {\"message\":\"gems\",\"crystal\":40,\"name\":\"Gift\",\"desc\":\"Gems\"}");
-        player.Run("press PopupGetPush GetReward");
+        Gift("crystal", "40");
         player.Run("press PopupTicketShop ButtonCallback 2");
         player.Run("press PopupGem ButtonCallback true");
         Assert.Contains("gems 20, coins 0, tickets 16", player.Run("show"));

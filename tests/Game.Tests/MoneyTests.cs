@@ -1,23 +1,10 @@
-using System;
-using System.IO;
 using System.Text.RegularExpressions;
-using GamePlayer;
 using TapjoyUnity;
 using Xunit;
 
 // Gem packs, the rewarded-video gem box, the ads at start and push gifts (issue 12).
-public class MoneyTests : IDisposable
+public class MoneyTests : PlayerTest
 {
-    readonly string data = Directory.CreateTempSubdirectory("money").FullName;
-    readonly Player player = new Player(TextWriter.Null);
-
-    public void Dispose()
-    {
-        player.Stop();
-    }
-
-    int Gems => SeedManager.instance.GetGemAmount();
-
     static int Number(string screen, string path)
     {
         return int.Parse(Regex.Match(screen, Regex.Escape(path) + @": (\d+)").Groups[1].Value);
@@ -26,8 +13,7 @@ public class MoneyTests : IDisposable
     [Fact]
     public void GemPackPaysOnlyWhenBillingAnswersPaidAndThenRemovesTheAds()
     {
-        player.Launch(data);
-        player.Run("press Tutorial EndTutorial");
+        Start();
         player.Run("press MenuController ChangeMenu 3");
         player.Run("press Tutorial EndTutorial");
         Assert.Contains("MenuShop/iapText_1: $2.99", player.Run("show"));
@@ -57,8 +43,7 @@ public class MoneyTests : IDisposable
     [Fact]
     public void AdBoxPaysItsGemsAndEveryFifthAdItsExtra()
     {
-        player.Launch(data);
-        player.Run("press Tutorial EndTutorial");
+        Start();
         player.Run("wait 61");
         Assert.Contains("buttons: adButton", player.Run("show"));
 
@@ -111,8 +96,7 @@ public class MoneyTests : IDisposable
     [Fact]
     public void PushGiftsPayOnceAndTheNativeMessageIsPolled()
     {
-        player.Launch(data);
-        player.Run("press Tutorial EndTutorial");
+        Start();
         const string gift = "push {\"message\":\"gift-1\",\"crystal\":5,\"name\":\"Gift\",\"desc\":\"Five gems\"}";
         player.Run(gift);
         string screen = player.Run("show");

@@ -1,30 +1,16 @@
-using System;
-using System.IO;
-using GamePlayer;
 using Xunit;
 
 // Issue 7, the pets: pet mode, petting, care, level-ups and the level-up menu's interstitial.
-public class PetTests : IDisposable
+public class PetTests : PlayerTest
 {
-    readonly Player player = Farm.Start(Directory.CreateTempSubdirectory("pets").FullName);
-
-    public void Dispose() { player.Stop(); }
+    public PetTests() { Start(); }
 
     static Cheeze Pet(int plot) { return AreaManager.instance.GetArea(plot).cheeze; }
-
-    static double Seeds() { return SeedManager.instance.seedAmount.ToRawValue(); }
-
-    void TwoPets()
-    {
-        Farm.CallPet(player, "area_1");
-        Farm.Gift(player);
-        Farm.CallPet(player, "area_2");
-    }
 
     [Fact]
     public void PetModeZoomsInStepsBetweenPetsAndGoesBack()
     {
-        TwoPets();
+        Pets(2, "30000");
         player.Run("tap area_1");
         string screen = player.Run("show");
         Assert.Contains("mode: PET area_1", screen);
@@ -47,7 +33,7 @@ public class PetTests : IDisposable
     [Fact]
     public void PettingFillsTheCareMeterUpToItsTopAndPlaysTheHeart()
     {
-        Farm.CallPet(player, "area_1");
+        CallPet(1);
         player.Run("wait 20");
         player.Run("tap area_1");
         float before = Pet(0).careTick;
@@ -63,7 +49,7 @@ public class PetTests : IDisposable
     [Fact]
     public void CareCuresTheRightConditionOnlyAndThePetProducesAgain()
     {
-        Farm.CallPet(player, "area_1");
+        CallPet(1);
         player.Run("wait 60");
         Assert.Equal(Cheeze.STATUS_TYPE.CARE, Pet(0).status);
         Assert.Contains("totalProduct: 0/sec", player.Run("show"));
@@ -85,18 +71,18 @@ public class PetTests : IDisposable
     [Fact]
     public void OnePetLevelsUpForSeedsInPetModeAndFromTheMenu()
     {
-        Farm.CallPet(player, "area_1");
+        CallPet(1);
         player.Run("tap area_1");
         player.Run("press tab_lvup isOn true");
         Assert.Contains("PetModeLvUp/costText: 116", player.Run("show"));
         player.Run("press PetModeLvUp LevelUpButton");       // too few seeds
         Assert.Equal(1, Pet(0).level);
 
-        Farm.Gift(player);
-        double before = Seeds();
+        Gift("seed", "30000");
+        double before = Seeds;
         player.Run("press PetModeLvUp LevelUpButton");
         Assert.Equal(2, Pet(0).level);
-        Assert.InRange(before - Seeds(), 115, 117);
+        Assert.InRange(before - Seeds, 115, 117);
 
         player.Run("press MenuController ChangeMenu 0");
         player.Run("press Tutorial EndTutorial");
@@ -108,7 +94,7 @@ public class PetTests : IDisposable
     [Fact]
     public void AllPetsLevelUpAtOnce()
     {
-        TwoPets();
+        Pets(2, "30000");
         player.Run("press MenuController ChangeMenu 0");
         player.Run("press MenuUpgradeAllCheeze LevelUp");
         Assert.Equal(2, Pet(0).level);
@@ -118,8 +104,8 @@ public class PetTests : IDisposable
     [Fact]
     public void BasketUpgradesRaiseTheHarvestYield()
     {
-        Farm.CallPet(player, "area_1");
-        Farm.Gift(player);
+        CallPet(1);
+        Gift("seed", "30000");
         player.Run("press MenuController ChangeMenu 0");
         player.Run("press Tutorial EndTutorial");
         player.Run("press MenuUpgradeBasket LevelUp");

@@ -1,19 +1,8 @@
-using System;
-using System.IO;
-using GamePlayer;
 using Xunit;
 
 // The start: the player builds the scenes, the title loads the game, and the game saves and resumes.
-public class StartTests : IDisposable
+public class StartTests : PlayerTest
 {
-    readonly string data = Directory.CreateTempSubdirectory("player").FullName;
-    readonly Player player = new Player(TextWriter.Null);
-
-    public void Dispose()
-    {
-        player.Stop();
-    }
-
     [Fact]
     public void FirstLaunchReachesTheFieldWithTheStartingWallet()
     {
@@ -32,16 +21,11 @@ public class StartTests : IDisposable
     [Fact]
     public void PausedGameResumesWithItsWalletAndLevel()
     {
-        player.Launch(data);
-        player.Run("press Tutorial EndTutorial");
-        player.Run("tap area_1");
-        player.Run("press PopupGetCheeze ButtonCallback true");   // 100 seeds call the first pet
-        player.Run("wait 8");
-        player.Run("press PopupGetCheeze ButtonCallback true");   // keep its name
-        player.Run("press Tutorial EndTutorial");
-        player.Run("push {\"message\":\"gift-1\",\"crystal\":5,\"name\":\"Gift\",\"desc\":\"Five gems\"}");
-        player.Run("press PopupGetPush GetReward");
+        Start();
+        CallPet(1);                                                // 100 seeds call the first pet
+        Gift("crystal", "5");
         player.Run("wait 12");                                     // the pet makes the level-up cost
+        player.Run("tap area_1");
         player.Run("press tab_lvup isOn true");
         player.Run("press PetModeLvUp LevelUpButton");
         Assert.Equal(2, AreaManager.instance.GetArea(0).cheeze.level);

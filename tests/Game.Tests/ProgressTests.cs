@@ -1,48 +1,12 @@
 using System;
 using System.IO;
 using System.Text.Json.Nodes;
-using System.Text.RegularExpressions;
-using System.Threading;
-using GamePlayer;
 using UnityEngine;
 using Xunit;
 
 // Keeping progress: offline catch-up, the clock guard and the recovery of a save that fails to load.
-public class ProgressTests : IDisposable
+public class ProgressTests : PlayerTest
 {
-    readonly string data = Directory.CreateTempSubdirectory("progress").FullName;
-    readonly Player player = new Player(TextWriter.Null);
-
-    public void Dispose()
-    {
-        player.Stop();
-    }
-
-    /// <summary>Launches and calls the first pet (Bean, 10 seeds a second).</summary>
-    internal static void FirstPet(Player player, string data)
-    {
-        player.Launch(data);
-        foreach (string line in new[] { "press Tutorial EndTutorial", "tap area_1", "press PopupGetCheeze ButtonCallback true",
-            "wait 8", "press PopupGetCheeze ButtonCallback true", "press Tutorial EndTutorial" })
-            player.Run(line);
-    }
-
-    internal static int Seeds(Player player)
-    {
-        return int.Parse(Regex.Match(player.Run("show"), @"wallet: seeds (\d+),").Groups[1].Value);
-    }
-
-    /// <summary>Runs frames (and real time, for network replies) until done or the seconds have passed.</summary>
-    internal static bool Until(Player player, Func<bool> done, int seconds = 10)
-    {
-        for (DateTime end = DateTime.UtcNow.AddSeconds(seconds); DateTime.UtcNow < end; Thread.Sleep(20))
-        {
-            if (done()) return true;
-            player.Run("wait 0.1");
-        }
-        return done();
-    }
-
     static void SetSaved(string key, long secondsFromNow)
     {
         SecurePlayerPrefs.SetLong(key, DateTime.UtcNow.Ticks + secondsFromNow * TimeSpan.TicksPerSecond);
@@ -52,21 +16,23 @@ public class ProgressTests : IDisposable
     [Fact]
     public void TimeInThePocketGrowsTheWalletByThePetsProduction()
     {
-        FirstPet(player, data);
+        Start();
+        CallPet(1);
         player.Run("pause");
-        int before = Seeds(player);
+        double before = Seeds;
         player.Run("sleep 2");
         player.Run("resume");
 
-        Assert.InRange(Seeds(player) - before, 20, 29);   // 10 a second for 2 s and the little the reply takes
+        Assert.InRange(Seeds - before, 20, 29);   // 10 a second for 2 s and the little the reply takes
     }
 
     [Fact]
     public void LongAbsencePaysOnlyUntilCareIsDueAndRechargesTickets()
     {
-        FirstPet(player, data);
+        Start();
+        CallPet(1);
         player.Run("pause");
-        int before = Seeds(player);
+        double before = Seeds;
         float careLeft = AreaManager.instance.GetArea(0).cheeze.careTick;
         player.Stop();
         // Three tickets spent, the next one due in 100 s; the app was last saved 500 s ago.
@@ -81,13 +47,14 @@ public class ProgressTests : IDisposable
         string screen = player.Run("show");
         Assert.Contains("tickets 4", screen);             // one after 100 s, one more after 300 s
         Assert.Contains("buttons: careButton", screen);   // the pet needs care now
-        Assert.InRange(Seeds(player) - before, careLeft * 10 - 10, careLeft * 10 + 20);
+        Assert.InRange(Seeds - before, careLeft * 10 - 10, careLeft * 10 + 20);
     }
 
     [Fact]
     public void ClockSetBackQuitsOnResumeAndTheTitleCountsDown()
     {
-        FirstPet(player, data);
+        Start();
+        CallPet(1);
         player.Run("pause");
         SetSaved("initTicks", 3600);   // the clock went back an hour while in the pocket
 
@@ -105,7 +72,8 @@ public class ProgressTests : IDisposable
     [Fact]
     public void SaveThatFailsToLoadIsReportedAndRestoredOnceSolved()
     {
-        FirstPet(player, data);
+        Start();
+        CallPet(1);
         string id = GameController.GetUniqueID();
         player.Run("pause");
         player.Stop();
@@ -115,13 +83,13 @@ public class ProgressTests : IDisposable
 
         player.Launch(data);
         string record = Path.Combine(data, "parse", "LoadError", "0000000001.json");
-        Assert.True(Until(player, () => player.Run("show").Contains("loadErrorText: Load Error / 0000000001")));
+        Assert.True(Until(() => player.Run("show").Contains("loadErrorText: Load Error / 0000000001")));
         Assert.Contains("loadingLabel: Loading Error", player.Run("show"));
         Assert.True(File.Exists(record));
         player.Stop();
 
         player.Launch(data);   // unsolved: the title keeps the error
-        Assert.False(Until(player, () => player.FieldShows() || !File.Exists(record), 2));
+        Assert.False(Until(() => player.FieldShows() || !File.Exists(record), 2));
         player.Stop();
         JsonNode fixedData = JsonNode.Parse((string)JsonNode.Parse(File.ReadAllText(record))["recentData"]);
         fixedData["cheeze"].AsArray().RemoveAt(pets.Length);
@@ -129,7 +97,7 @@ public class ProgressTests : IDisposable
 
         player.Launch(data);
 
-        Assert.True(Until(player, player.FieldShows));
+        Assert.True(Until(player.FieldShows));
         Assert.False(File.Exists(record));
         Assert.Contains("area_1/canvas/nameText: Bean", player.Run("show"));
         player.Run("press PopupOption SetActive true");

@@ -1,66 +1,24 @@
-using System;
-using System.IO;
-using GamePlayer;
 using UnityEngine;
 using Xunit;
 
 // Issue 10: the collection book, the pub showroom and dressing up.
-public class PubTests : IDisposable
+public class PubTests : PlayerTest
 {
-    readonly string data = Directory.CreateTempSubdirectory("pub").FullName;
-    readonly Player player = new Player(TextWriter.Null);
-
-    public void Dispose()
-    {
-        player.Stop();
-    }
-
-    /// <summary>Calls pets into the next plots up to count, opening rows as they fill (a seed gift pays for them).</summary>
-    internal static void Pets(Player p, int count)
-    {
-        var areas = AreaManager.instance;
-        if (areas.openArea == 0)
-        {
-            p.Run("press Tutorial EndTutorial");
-            p.Run("tap area_1");
-            p.Run("press PopupGetCheeze ButtonCallback true");
-            p.Run("wait 8");
-            p.Run("press PopupGetCheeze ButtonCallback true");
-            p.Run("press Tutorial EndTutorial");
-            p.Run("push {\"message\":\"seeds\",\"seed\":\"2e18\",\"name\":\"Gift\",\"desc\":\"Seeds\"}");
-            p.Run("press PopupGetPush GetReward");
-            p.Run("key Escape");
-        }
-        while (areas.openArea < count)
-        {
-            if (TutorialManager.instance.isShow) p.Run("press Tutorial EndTutorial");
-            if (areas.openArea == areas.openHeight * 3)
-            {
-                p.Run("press GameController LineOpen");
-                p.Run("press PopupLineOpen ButtonCallback true");
-            }
-            if (areas.openArea >= 3) p.Run("drag -300");
-            p.Run("tap area_" + (areas.openArea + 1));
-            p.Run("press PopupGetCheeze ButtonCallback true");
-            p.Run("wait 8");
-            p.Run("press PopupGetCheeze ButtonCallback true");
-            p.Run("key Escape");
-            p.Run("wait 1");
-        }
-        if (TutorialManager.instance.isShow) p.Run("press Tutorial EndTutorial");
-    }
-
     [Fact]
     public void BookShowsOwnedAndLockedPetsAndArtifactsAndClearsTheBadgeOnceSeen()
     {
-        player.Launch(data);
-        Pets(player, 1);
+        Start();
+        CallPet(1);
         Cheeze pet = AreaManager.instance.GetArea(0).cheeze;
         int n = CheezeManager.instance.GetIndexOfCheeze(pet) + 1, locked = n == 1 ? 2 : 1;
+        var glove = ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.TAP_PRODUCT);
+        glove.GetArtifact();                          // as an adventure's reward box pays it (Area.GetReward)
 
         string screen = player.Run("press MenuController ChangeMenu 2") + player.Run("show");
         Assert.Contains("chzContentPanel/MenuCollectionChz(Clone)/numberText: No.039", screen);
-        Transform cells = UIController.instance.menus[2].GetComponent<MenuCollection>().chzContentPanel;
+        MenuCollection book = UIController.instance.menus[2].GetComponent<MenuCollection>();
+        Transform cells = book.chzContentPanel;
+        GameObject menuBadge = UIController.instance.menuController.badgeBook;
         MenuCollectionChz own = cells.GetChild(n - 1).GetComponent<MenuCollectionChz>();
         MenuCollectionChz other = cells.GetChild(locked - 1).GetComponent<MenuCollectionChz>();
         Assert.Same(own.animUnlock, own.button.animator.runtimeAnimatorController);
@@ -71,26 +29,32 @@ public class PubTests : IDisposable
         screen = player.Run("press MenuCollectionChz(Clone)#" + n + " ViewDetail") + player.Run("show");
         Assert.Contains(string.Format("detailTitle: {0:D3}.{1}", n, pet.GetName()), screen);
         Assert.False(own.newBadge.activeSelf);
-        Assert.False(UIController.instance.menuController.badgeBook.activeSelf);
+        Assert.True(menuBadge.activeSelf);                                  // the artifact is still unseen
         screen = player.Run("press MenuCollectionChz(Clone)#" + locked + " ViewDetail") + player.Run("show");
         Assert.Contains(string.Format("detailTitle: {0:D3}.??????", locked), screen);
 
+        Assert.True(book.badgeArtifact.activeSelf);
         player.Run("press tab_artifact isOn true");
         screen = player.Run("wait 0.1") + player.Run("show");
         Assert.Equal(7, screen.Split("MenuCollectionArtifact(Clone)/titleText:").Length - 1);
         Assert.Contains("titleText: Golden Acorn", screen);
-        Assert.DoesNotContain("countText", screen);   // none found yet: no count, no effect
+        Assert.Contains("MenuCollectionArtifact(Clone)/countText: Owned: 1", screen);
+        Assert.Contains("MenuCollectionArtifact(Clone)/descText: Tap harvest +1%", screen);
+        Assert.Equal(1, screen.Split("countText").Length - 1);   // the others, none found: no count, no effect
+        Assert.True(book.artifactContentPanel.GetChild(1).GetComponent<MenuCollectionArtifact>().newBadge.activeSelf);
+        Assert.False(book.artifactContentPanel.GetChild(0).GetComponent<MenuCollectionArtifact>().newBadge.activeSelf);
+        Assert.False(glove.badge || book.badgeArtifact.activeSelf || menuBadge.activeSelf);   // all seen: the badges clear
     }
 
     [Fact]
     public void PubOpensAtNinePetsAndSwipesBetweenThem()
     {
-        player.Launch(data);
-        Pets(player, 8);
+        Start();
+        Pets(8, "2e18");
         player.Run("press PopupPubLock Show");
         Assert.Contains("PopupPubLock/descText: Raise 1 more pets to open this.", player.Run("show"));
         player.Run("key Escape");
-        Pets(player, 9);
+        Pets(9, "2e18");
 
         player.Run("press GameController TransPub");
         string first = AreaManager.instance.GetArea(0).cheeze.GetName();
@@ -110,12 +74,10 @@ public class PubTests : IDisposable
     [Fact]
     public void DressingUpPaysCoinsOrGemsAndEquippedItemsRaiseProduction()
     {
-        player.Launch(data);
-        Pets(player, 9);
-        player.Run("push {\"message\":\"coins\",\"coin\":1000,\"name\":\"Gift\",\"desc\":\"Coins\"}");
-        player.Run("press PopupGetPush GetReward");
-        player.Run("push {\"message\":\"gems\",\"crystal\":30,\"name\":\"Gift\",\"desc\":\"Gems\"}");
-        player.Run("press PopupGetPush GetReward");
+        Start();
+        Pets(9, "2e18");
+        Gift("coin", "1000");
+        Gift("crystal", "30");
         player.Run("press GameController TransPub");
         player.Run("press CostumePanel SetActive true");
         Area area = UIController.instance.pubArea.area;

@@ -1,61 +1,20 @@
 using System;
 using System.IO;
-using GamePlayer;
 using Xunit;
 
-// A farm of three pets, reached as a person would: the first pet for the starting seeds, a seed gift, two more.
-static class ThreePets
-{
-    public static Player Open(Player p, string data, int gems = 0)
-    {
-        p.Launch(data);
-        p.Run("press Tutorial EndTutorial");
-        for (int i = 1; i <= 3; i++)
-        {
-            p.Run("tap area_" + i);
-            p.Run("press PopupGetCheeze ButtonCallback true");
-            p.Run("wait 8");
-            p.Run("press PopupGetCheeze ButtonCallback true");
-            p.Run("press Tutorial EndTutorial");
-            p.Run("press UIController ZoomOut");
-            p.Run("wait 2");
-            if (i == 1) Gift(p, "seed", 20000);
-        }
-        if (gems > 0) Gift(p, "crystal", gems);
-        return p;
-    }
-
-    static void Gift(Player p, string kind, int amount)
-    {
-        p.Run("push {\"message\":\"" + kind + "\",\"" + kind + "\":" + amount + ",\"name\":\"Gift\",\"desc\":\"Gift\"}");
-        p.Run("press PopupGetPush GetReward");
-    }
-
-    public static void Shop(Player p, int panel)
-    {
-        p.Run("press MenuController ChangeMenu 3");
-        p.Run("press Tutorial EndTutorial");
-        p.Run("press shopPanel_" + panel + " BuyBonus");
-        p.Run("press PopupGem ButtonCallback true");
-        p.Run("press MenuController ChangeMenu -1");
-        p.Run("wait 1");
-    }
-
-    public static UM_GameServiceManager Services { get { return UM_GameServiceManager.Instance; } }
-}
-
 // Quests, on-time bonuses, achievements, shop boosts and the game services screens.
-public class QuestTests : IDisposable
+public class QuestTests : PlayerTest
 {
-    readonly string data = Directory.CreateTempSubdirectory("quests").FullName;
-    readonly Player player = new Player(TextWriter.Null);
+    static UM_GameServiceManager Services { get { return UM_GameServiceManager.Instance; } }
 
-    public void Dispose()
+    /// <summary>Three pets, and no care needed for 6 hours: the care freeze bought with all the gems.</summary>
+    void CareFreeFarm()
     {
-        player.Stop();
+        Start();
+        Pets(3, "20000");
+        Gift("crystal", "20");
+        Shop(1);
     }
-
-    long Gems { get { return SeedManager.instance.GetGemAmount(); } }
 
     // Waits for offers, turning down the others, until a pet offers a quest of that type; its popup is open.
     QuestManager.Quest Offer(QuestManager.TYPE type)
@@ -77,8 +36,7 @@ public class QuestTests : IDisposable
     [Fact]
     public void QuestIsAcceptedWorkedPaidOrGivenUp()
     {
-        ThreePets.Open(player, data, gems: 20);
-        ThreePets.Shop(player, 1);                                 // no care needed for 6 hours
+        CareFreeFarm();
         Offer(QuestManager.TYPE.PLAYER_PRODUCT);
         Assert.Contains("PopupQuest/missionText: Harvest seeds (0/100)", player.Run("show"));
         player.Run("press PopupQuest ButtonCallback true");
@@ -108,8 +66,7 @@ public class QuestTests : IDisposable
     [Fact]
     public void ReviewQuestOpensTheStorePage()
     {
-        ThreePets.Open(player, data, gems: 20);
-        ThreePets.Shop(player, 1);
+        CareFreeFarm();
         // The review quest is first offered a week after the game asked.
         SecurePlayerPrefs.SetLong("quest_002_reviewed", DateTime.UtcNow.Ticks - 8 * TimeSpan.TicksPerDay);
         Offer(QuestManager.TYPE.PLAYER_REVIEW);
@@ -128,8 +85,7 @@ public class QuestTests : IDisposable
     [Fact]
     public void OnTimeBonusRunsForItsTimeThenEnds()
     {
-        ThreePets.Open(player, data, gems: 20);
-        ThreePets.Shop(player, 1);
+        CareFreeFarm();
         player.Run("wait 121");
         var bonus = Array.Find(BonusManager.instance.GetList(), b => b.status == BonusManager.STATUS.NOTICE);
         Assert.NotNull(bonus);
@@ -152,19 +108,20 @@ public class QuestTests : IDisposable
     // Seeds gained in 5 s with one basket tap.
     double Harvest()
     {
-        double before = SeedManager.instance.seedAmount.ToRawValue();
+        double before = Seeds;
         player.Run("press SeedManager CollectSeed");
         player.Run("wait 5");
-        return SeedManager.instance.seedAmount.ToRawValue() - before;
+        return Seeds - before;
     }
 
     [Fact]
     public void ShopBoostsSpendGemsOrOfferTheGemShop()
     {
-        ThreePets.Open(player, data);
+        Start();
+        Pets(3, "20000");
         player.Run("wait 60");
         Assert.Contains("totalProduct: 0/sec", player.Run("show"));   // every pet needs care
-        ThreePets.Shop(player, 2);                                    // care for all, 10 gems
+        Shop(2);                                    // care for all, 10 gems
         Assert.Equal(0, Gems);
         Assert.DoesNotContain("totalProduct: 0/sec", player.Run("show"));
 
@@ -177,12 +134,11 @@ public class QuestTests : IDisposable
 
         player.Run("key Escape");
         player.Run("press MenuController ChangeMenu -1");
-        player.Run("push {\"message\":\"gems\",\"crystal\":80,\"name\":\"Gift\",\"desc\":\"Gift\"}");
-        player.Run("press PopupGetPush GetReward");
-        double seeds = SeedManager.instance.seedAmount.ToRawValue();
-        ThreePets.Shop(player, 0);                                    // seed pack, 50 gems
-        Assert.True(SeedManager.instance.seedAmount.ToRawValue() - seeds > 1e6);
-        ThreePets.Shop(player, 1);                                    // care freeze, 30 gems
+        Gift("crystal", "80");
+        double seeds = Seeds;
+        Shop(0);                                    // seed pack, 50 gems
+        Assert.True(Seeds - seeds > 1e6);
+        Shop(1);                                    // care freeze, 30 gems
         Assert.Equal(0, Gems);
         player.Run("press MenuController ChangeMenu 3");
         Assert.Contains("shopPanel_1/timerText: 5h 59m left", player.Run("show"));
@@ -194,8 +150,9 @@ public class QuestTests : IDisposable
     [Fact]
     public void AchievementPaysAReachedLevelAndServicesRecordTheScreens()
     {
-        ThreePets.Open(player, data);
-        Assert.Contains("UnlockAchievement line1", ThreePets.Services.Requests);
+        Start();
+        Pets(3, "20000");
+        Assert.Contains("UnlockAchievement line1", Services.Requests);
         player.Run("press PopupAchievement SetActive true");
         player.Run("press Tutorial EndTutorial");
         Assert.Contains("descText: Pets on the farm: 3/3", player.Run("show"));
@@ -210,6 +167,6 @@ public class QuestTests : IDisposable
         player.Run("press UIController ShowRank");
         player.Run("press UIController ShowAchievement");
         Assert.Equal(new[] { "Connect", "ShowLeaderBoardUI AdventureRank", "Connect", "ShowAchievementsUI" },
-            ThreePets.Services.Requests.GetRange(ThreePets.Services.Requests.Count - 4, 4));
+            Services.Requests.GetRange(Services.Requests.Count - 4, 4));
     }
 }

@@ -1,46 +1,22 @@
-using System;
 using System.IO;
 using Facebook.Unity;
-using GamePlayer;
 using TapjoyUnity;
 using Xunit;
 
 // Sharing pictures of the field, a pet, the pub or a pet card, and liking the Facebook page (issue 13).
-public class ShareTests : IDisposable
+public class ShareTests : PlayerTest
 {
-    readonly string data = Directory.CreateTempSubdirectory("share").FullName;
-    readonly Player player = new Player(TextWriter.Null);
-
-    public void Dispose()
-    {
-        player.Stop();
-    }
-
-    int Gems => SeedManager.instance.GetGemAmount();
-
     int Pictures(string app)
     {
         string folder = Path.Combine(data, "pictures");
         return Directory.Exists(folder) ? Directory.GetFiles(folder, app + "_*.png").Length : 0;
     }
 
-    // The first pet arrives; its new-pet popup shows.
-    void FirstPet()
-    {
-        player.Launch(data);
-        player.Run("press Tutorial EndTutorial");
-        player.Run("tap area_1");
-        player.Run("press PopupGetCheeze ButtonCallback true");
-        player.Run("wait 8");
-    }
-
     [Fact]
     public void FieldSharePaysTheShareQuestAndPubShareRestacksThePets()
     {
-        FirstPet();
-        player.Run("press PopupGetCheeze ButtonCallback true");
-        player.Run("press Tutorial EndTutorial");
-        player.Run("key Escape");
+        Start();
+        CallPet(1);
         // The offer QuestManager.CheckLoop makes when it draws the field share quest.
         QuestManager.instance.GetQuest((int)QuestManager.TYPE.SHARE_FIELD).NoticeQuest(AreaManager.instance.GetArea(0));
         player.Run("tap area_1");
@@ -77,7 +53,8 @@ public class ShareTests : IDisposable
     [Fact]
     public void PetCardSharePaysTenGemsOncePerPet()
     {
-        FirstPet();
+        Start();
+        MeetPet(1);
         player.Run("press Share Capture 2");
         player.Run("wait 3");
         Assert.Equal(20, Gems);
@@ -105,8 +82,7 @@ public class ShareTests : IDisposable
     [Fact]
     public void LikingThePagePaysTenGemsAndHidesTheOffer()
     {
-        player.Launch(data);
-        player.Run("press Tutorial EndTutorial");
+        Start();
         player.Run("press MenuController ChangeMenu 3");
         player.Run("press Tutorial EndTutorial");
         FB.PageLiked = true;

@@ -1,26 +1,16 @@
-using System;
 using System.IO;
 using DarkTonic.MasterAudio;
-using GamePlayer;
 using UnityEngine;
 using Xunit;
-using static ProgressTests;
 
 // The system around the farm: cloud backup, settings and care reminders, quitting, tutorials, the log console.
-public class SystemTests : IDisposable
+public class SystemTests : PlayerTest
 {
-    readonly string data = Directory.CreateTempSubdirectory("system").FullName;
-    readonly Player player = new Player(TextWriter.Null);
-
-    public void Dispose()
-    {
-        player.Stop();
-    }
-
     [Fact]
     public void CloudBackupComesBackOnANewPhone()
     {
-        FirstPet(player, data);
+        Start();
+        CallPet(1);
         player.Run("press PopupOption SetActive true");
         Assert.Matches(@"cloudText: \d+ seconds ago", player.Run("show"));   // backed up at the start
         player.Run("press PopupOption SetActive false");
@@ -34,7 +24,7 @@ public class SystemTests : IDisposable
 
         player.Launch(data);   // a fresh game, until the cloud copy, one pet ahead, restores and reloads
 
-        Assert.True(Until(player, () => player.FieldShows() && AreaManager.instance.openArea == 1));
+        Assert.True(Until(() => player.FieldShows() && AreaManager.instance.openArea == 1));
         string screen = player.Run("show");
         Assert.Contains("area_1/canvas/nameText: Bean", screen);
         Assert.DoesNotContain("tutorial INTRO", screen);   // ended tutorials come back with it
@@ -43,8 +33,8 @@ public class SystemTests : IDisposable
     [Fact]
     public void SettingsAreKeptAndCareRemindersFollowThem()
     {
-        FirstPet(player, data);
-        player.Run("key Escape");
+        Start();
+        CallPet(1);
         player.Run("pause");
         Assert.Contains("s: Time for pet care: Your pets need your care!", player.Run("show"));   // the last care by default
         player.Run("resume");
@@ -78,8 +68,10 @@ public class SystemTests : IDisposable
     [Fact]
     public void BackOnTheFieldAsksBeforeQuittingAndQuitKeepsTheLevel()
     {
-        FirstPet(player, data);
+        Start();
+        CallPet(1);
         player.Run("wait 12");
+        player.Run("tap area_1");
         player.Run("press tab_lvup isOn true");
         player.Run("press PetModeLvUp LevelUpButton");
         player.Run("key Escape");   // out of pet mode
@@ -99,8 +91,8 @@ public class SystemTests : IDisposable
     [Fact]
     public void TutorialStepsShowOnceAndStayEnded()
     {
-        FirstPet(player, data);
-        player.Run("key Escape");
+        Start();
+        CallPet(1);
         player.Run("press MenuController ChangeMenu 0");
         Assert.Contains("tutorial MENU_LVUP at tutorial_01_00", player.Run("show"));
         player.Run("press Tutorial NextAnimation");
