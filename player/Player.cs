@@ -206,8 +206,9 @@ namespace GamePlayer
             Frames(Fps);
         }
 
-        /// <summary>What a button, toggle or input event in the scene does: calls the method (or sets the property)
-        /// on the first component of the object that has it, or on the GameObject itself (SetActive).</summary>
+        /// <summary>What a control of the scene does: the shown, interactable control that calls METHOD on the
+        /// object (with ARG, where it holds a fixed one) is pressed, and every call it holds runs; a toggle sets its
+        /// own isOn.</summary>
         void Press(string rest)
         {
             if (!Running()) return;
@@ -216,21 +217,22 @@ namespace GamePlayer
             GameObject target = Find(parts[0], false);
             if (target == null) { Write("no object " + parts[0]); return; }
             string arg = parts.Length > 2 ? parts[2] : null;
-            // A hidden object's buttons are hidden too: only a page's SetActive, or an opener that a button elsewhere
-            // calls on it, can reach it.
-            var receivers = new List<object>();
-            foreach (Component c in Components(target))
-                if (target.activeInHierarchy || Openers.Contains(c.GetType().Name + "." + parts[1])) receivers.Add(c);
-            receivers.Add(target);
-            foreach (object receiver in receivers)
+            Toggle toggle = target.GetComponent<Toggle>();
+            if (toggle != null && parts[1] == "isOn")
             {
-                if (Call(receiver, parts[1], arg)) { Step(); return; }
+                if (!Controls.Shown(target)) { Write("the toggle " + parts[0] + " is not shown"); return; }
+                if (!Call(toggle, parts[1], arg)) Write("usage: press " + parts[0] + " isOn true|false");
+                Step();
+                return;
             }
-            Write((target.activeInHierarchy ? "no method " : "hidden, so no button for ") + parts[1] + (arg == null ? "()" : "(" + arg + ")") + " on " + parts[0]);
+            Control control = Controls.Find(target, parts[1], arg);
+            if (control == null) { Write("no shown button calls " + target.name + "." + parts[1] + (arg == null ? "" : " " + arg)); return; }
+            Toggle holder = control.GetComponent<Toggle>();
+            if (holder != null) Call(holder, "isOn", arg);
+            else foreach (Control.Call call in control.calls)
+                if (!Call(call.target, call.method, call.argument ?? arg)) Write("no method " + call.method + " on " + call.target.name);
+            Step();
         }
-
-        // Methods that a button elsewhere in the scene calls on a hidden popup to open it ("Class.Method").
-        static readonly HashSet<string> Openers = new HashSet<string> { "PopupPubLock.Show" };
 
         bool Call(object receiver, string name, string arg)
         {
@@ -396,7 +398,7 @@ namespace GamePlayer
         /// <summary>An object by name or by path (the end of its path from the scene root, e.g. area_3 or
         /// Popups/PopupGem), with "#N" for the N-th of several (e.g. MenuUpgradePanel(Clone)#2); active ones
         /// first, and inactive ones too unless onlyActive.</summary>
-        static GameObject Find(string name, bool onlyActive)
+        internal static GameObject Find(string name, bool onlyActive, IEnumerable<GameObject> roots = null)
         {
             int nth = 1;
             int hash = name.LastIndexOf('#');
@@ -407,7 +409,7 @@ namespace GamePlayer
             }
             var active = new List<GameObject>();
             var all = new List<GameObject>();
-            foreach (GameObject root in Engine.SceneRoots()) Collect(root, root.name, name, active, all);
+            foreach (GameObject root in roots ?? Engine.SceneRoots()) Collect(root, root.name, name, active, all);
             List<GameObject> matches = active.Count > 0 || onlyActive ? active : all;
             return nth <= matches.Count ? matches[nth - 1] : null;
         }
@@ -424,27 +426,6 @@ namespace GamePlayer
                 GameObject child = go.transform.GetChild(i).gameObject;
                 Collect(child, path + "/" + child.name, name, active, all);
             }
-        }
-
-        static List<Type> componentTypes;
-
-        /// <summary>The object's components: its game behaviours first, then the engine's (UI, rendering, ...).</summary>
-        static IEnumerable<Component> Components(GameObject go)
-        {
-            if (componentTypes == null)
-            {
-                componentTypes = new List<Type>();
-                foreach (Assembly a in new[] { typeof(GameController).Assembly, typeof(GameObject).Assembly })
-                    foreach (Type t in a.GetTypes())
-                        if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters) componentTypes.Add(t);
-            }
-            var list = new List<Component>();
-            foreach (Type t in componentTypes)
-            {
-                Component c = go.GetComponent(t);
-                if (c != null && !list.Contains(c)) list.Add(c);
-            }
-            return list;
         }
     }
 }

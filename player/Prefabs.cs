@@ -68,6 +68,7 @@ namespace GamePlayer
         {
             var panel = Kit.Make<T>(name, null, ui: true);
             ((RectTransform)panel.transform).sizeDelta = new Vector2(width, height);
+            Controls.WirePrefab(panel.gameObject);
             return panel.gameObject;
         }
 

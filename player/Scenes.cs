@@ -51,7 +51,7 @@ namespace GamePlayer
             seeds.initSeed = InitSeed;
             seeds.initGem = InitGem;
             Kit.Make<CheezeManager>("CheezeManager", null).transform.position = new Vector3(-100f, 0f, 0f);
-            Field();
+            var areas = Field();
             var adventure = Kit.Make<AdventureManager>("AdventureManager", null);
             adventure.startStage = 1;
             Kit.Make<QuestManager>("QuestManager", null).questInterval = QuestInterval;
@@ -84,6 +84,11 @@ namespace GamePlayer
             uic.mainPanel = mainPanel.gameObject;
             uic.fieldModePanel = Kit.Obj("fieldModePanel", mainPanel.transform, true);
             uic.navigation = Kit.Make<Navigation>("Navigation", uic.fieldModePanel.transform);
+            // The pub gate: the entrance and the side button show a lock until the entrance's clip hides it.
+            var gate = new RuntimeAnimatorController { name = "PubEntrance" };
+            foreach (Transform control in new[] { areas.pubEntrance.transform, uic.navigation.pubButton.transform })
+                gate.clips.Add(("PubToField", Kit.Obj("lock", control, true), false));
+            areas.pubEntrance.runtimeAnimatorController = gate;
             PetMode(uic, mainPanel.transform);
 
             var menu = Kit.Make<MenuController>("MenuController", mainPanel.transform, fill: false);
@@ -132,8 +137,14 @@ namespace GamePlayer
             var tutorial = Kit.Make<TutorialManager>("Tutorial", ui, fill: false);
             tutorial.gameObject.AddComponent<Animator>();
             tutorial.animatorController = new RuntimeAnimatorController[Enum.GetValues(typeof(TutorialManager.TYPE)).Length];
+            // Every step's clip shows the step buttons; the pub tutorial's first step opens the pub's entrance.
+            var step = Kit.Obj("step", tutorial.transform, true, active: false);
             for (int i = 0; i < tutorial.animatorController.Length; i++)
-                tutorial.animatorController[i] = Resources.Load<RuntimeAnimatorController>(string.Format("tutorial/tutorial_{0:D2}", i));
+            {
+                tutorial.animatorController[i] = new RuntimeAnimatorController { name = string.Format("tutorial_{0:D2}", i) };
+                tutorial.animatorController[i].clips.Add(("tutorial_", step, true));
+            }
+            tutorial.animatorController[(int)TutorialManager.TYPE.PUB_OPEN].events.Add(("tutorial_13_00", "PubOpen"));
             tutorial.openSlotController = Resources.Load<RuntimeAnimatorController>("tutorial/OpenSlotEvent");
             Kit.Fill(tutorial);
 
@@ -159,15 +170,18 @@ namespace GamePlayer
             // The developer's panel (hidden) and log console, which logs from the start into a window it opens on demand.
             Kit.Make<DevPanel>("DevPanel", ui, active: false);
             var console = Kit.Obj("LogConsole", ui, true);
-            Kit.Obj("window", console.transform, true, active: false);
+            var window = Kit.Obj("window", console.transform, true, active: false);
             Kit.Fill((MonoBehaviour)Kit.Carry(console, typeof(GameController).Assembly.GetType("Consolation.Console")));
+            Kit.Make<Toggle>("visibleToggle", window.transform);
+            Kit.Make<Toggle>("collapseToggle", window.transform);
 
+            Controls.WireScene();
             game.gameObject.SetActive(false);
         }
 
         /// <summary>The field: plots (made by AreaManager from the Area prefab), the slot key and the line locks,
         /// which sit on a world canvas in UI units.</summary>
-        static void Field()
+        static AreaManager Field()
         {
             var areas = Kit.Make<AreaManager>("AreaManager", null, fill: false);
             var lines = Kit.Obj("lines", areas.transform, true);
@@ -179,6 +193,7 @@ namespace GamePlayer
             areas.slotKey = Kit.Make<SkeletonAnimation>("slotKey", areas.transform);
             Kit.Make<ParticleSystem>("particle", areas.slotKey.transform);
             Kit.Fill(areas);
+            return areas;
         }
 
         static Animator Lock(string name, Transform parent)

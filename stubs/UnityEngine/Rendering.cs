@@ -1,6 +1,7 @@
 // Stand-in for Unity's rendering and animation components, which hold their values and draw nothing:
 // Renderer (SpriteRenderer, MeshRenderer), Material, Sprite, Texture, Animator (remembers its parameters and
-// the state last played; no clip runs), RuntimeAnimatorController and ParticleSystem.
+// the state last played; no clip runs, but a state's clip may show or hide objects and send its animation event),
+// RuntimeAnimatorController and ParticleSystem.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -14,7 +15,14 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
     }
 
-    public class RuntimeAnimatorController : Object { }
+    /// <summary>A controller, reduced to what the scene's clips do: playing a state whose name starts with a clip's
+    /// state sets the clip's object active or inactive, or sends the clip's animation event (a method name) to the
+    /// Animator's object. Placeholders have no clips.</summary>
+    public class RuntimeAnimatorController : Object
+    {
+        public readonly List<(string state, GameObject target, bool active)> clips = new List<(string, GameObject, bool)>();
+        public readonly List<(string state, string method)> events = new List<(string, string)>();
+    }
 
     public class Renderer : Component
     {
@@ -66,8 +74,17 @@ namespace UnityEngine
 
         public bool GetBool(string name) { return bools.TryGetValue(name, out bool value) && value; }
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public void Play(string stateName) { playedState = stateName; }
-        public void Play(string stateName, int layer, float normalizedTime) { playedState = stateName; }
+        public void Play(string stateName)
+        {
+            playedState = stateName;
+            if (m_Controller == null) return;
+            foreach (var clip in m_Controller.clips)
+                if (stateName.StartsWith(clip.state, System.StringComparison.Ordinal) && clip.target) clip.target.SetActive(clip.active);
+            foreach (var clip in m_Controller.events)
+                if (stateName.StartsWith(clip.state, System.StringComparison.Ordinal)) gameObject.SendMessage(clip.method, null);
+        }
+
+        public void Play(string stateName, int layer, float normalizedTime) { Play(stateName); }
     }
 
     public class ParticleSystem : Component

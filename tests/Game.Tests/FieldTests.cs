@@ -68,7 +68,8 @@ public class FieldTests : PlayerTest
         player.Run("tap area_2");
         Assert.Contains("beforePanel/bigCostText: 822", player.Run("show"));
         double before = Seeds;
-        player.Run("press PopupGetCheeze ButtonCallback true");   // too few seeds
+        Assert.Contains("no shown button", player.Run("press PopupGetCheeze ButtonCallback true"));   // too few seeds
+        player.Run("press PopupGetCheeze ButtonCallback false");
         Assert.True(Seeds >= before);
         Assert.True(AreaManager.instance.GetArea(1).IsEmpty());
         Assert.Contains("open: -", player.Run("show"));

@@ -107,6 +107,7 @@ public class MinigameTests : PlayerTest
         for (int i = 0; i < 5; i++)
         {
             Play();
+            player.Run("press Minigame Pause");
             player.Run("press Minigame Exit false");
             player.Run("press PopupMinigameGiveup GiveUp");
         }
@@ -138,7 +139,7 @@ public class MinigameTests : PlayerTest
         for (int game = 1; game <= 3; game++)
         {
             Play();
-            string screen = player.Run("wait 66") + player.Run("show");
+            string screen = player.Run("wait 67") + player.Run("show");   // the result's buttons work 2 s after the end
             Assert.Contains("clearRewardText: Reward: 0 coins", screen);
             player.Run("press Minigame UseTwiceReward");              // nothing to double: no gems asked
             Assert.DoesNotContain("PopupGem", player.Run("show"));

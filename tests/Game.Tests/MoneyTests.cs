@@ -19,6 +19,7 @@ public class MoneyTests : PlayerTest
         Assert.Contains("MenuShop/iapText_1: $2.99", player.Run("show"));
 
         player.Run("press MenuShop ButtonCallback 1");
+        player.Run("press SeedManager RewardGem 5");                 // no control of the scene calls it
         player.Run("wait 1");
         Assert.Equal(10, Gems);
         Assert.True(MoPub.BannerVisible);

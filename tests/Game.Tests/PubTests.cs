@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 10: the collection book, the pub showroom and dressing up.
+// The collection book, the pub showroom and dressing up.
 public class PubTests : PlayerTest
 {
     [Fact]
@@ -51,10 +51,12 @@ public class PubTests : PlayerTest
     {
         Start();
         Pets(8, "2e18");
-        player.Run("press PopupPubLock Show");
+        Assert.Contains("no shown button calls GameController.TransPub", player.Run("press GameController TransPub"));
+        player.Run("press PopupPubLock Show");                            // the lock over the entrance
         Assert.Contains("PopupPubLock/descText: Raise 1 more pets to open this.", player.Run("show"));
-        player.Run("key Escape");
-        Pets(9, "2e18");
+        player.Run("press PopupPubLock SetActive false");
+        Pets(9, "2e18");                                                 // its PUB_OPEN tutorial opens the entrance
+        Assert.Equal(1, PlayerPrefs.GetInt("tutorial_13_end"));
 
         player.Run("press GameController TransPub");
         string first = AreaManager.instance.GetArea(0).cheeze.GetName();

@@ -37,6 +37,8 @@ public class ShareTests : PlayerTest
         player.Run("press PopupQuest ButtonCallback true");
         Assert.True(Gems > 10);
 
+        Gift("seed", "2e18");
+        Pets(9, "2e18");
         player.Run("press GameController TransPub");
         player.Run("press Tutorial EndTutorial");
         Cheeze pet = AreaManager.instance.GetArea(0).cheeze;
