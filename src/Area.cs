@@ -607,6 +607,7 @@ public class Area : MonoBehaviour
 		if (reward == AdventureManager.REWARD.ITEM_NAMETAG || reward == AdventureManager.REWARD.ITEM_HOUSE || reward == AdventureManager.REWARD.ITEM_FLOOR || reward == AdventureManager.REWARD.ITEM_DECO)
 		{
 			TapjoyUnity.Tapjoy.TrackEvent("adv", "adv_chzitem", 1L);
+			isValidData = false;
 			quest = QuestManager.instance.GetActiveQuest();
 			if (quest != null)
 			{

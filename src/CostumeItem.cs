@@ -103,6 +103,7 @@ public class CostumeItem : MonoBehaviour {
 			UIController.instance.pubArea.area.cheeze.deco = itemCode;
 			break;
 		}
+		UIController.instance.pubArea.area.isValidData = false;
 		Preview();
 	}
 	

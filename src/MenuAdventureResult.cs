@@ -672,6 +672,7 @@ public class MenuAdventureResult : MonoBehaviour
                 r_gem += Const.Adventure_Gem_Amount;
             }
         }
+        r_seed *= (double)ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.ADV_REWARD_SEED).effectAmount;
         SeedManager.instance.RewardGem(r_gem);
         SeedManager.instance.ProductSeed(r_seed);
         AchievementManager.instance.GetAchievement(AchievementManager.TYPE.ADV_SEED).Doing(r_seed);
@@ -739,6 +740,7 @@ public class MenuAdventureResult : MonoBehaviour
         // follows separately.
         gemGoal += r_gem;
         seedGoal += r_seed;
+        r_seed *= (double)ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.ADV_REWARD_SEED).effectAmount;
         SeedManager.instance.RewardGem(r_gem);
         SeedManager.instance.ProductSeed(r_seed);
         AchievementManager.instance.GetAchievement(AchievementManager.TYPE.ADV_SEED).Doing(r_seed);

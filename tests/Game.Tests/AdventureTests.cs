@@ -50,6 +50,8 @@ public class AdventureTests : PlayerTest
         player.Run("resume");
         Assert.True(left - Run.GetCheezeHp() >= 1);                    // time away counts
 
+        var pouch = ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.ADV_REWARD_SEED);
+        for (int i = 0; i < 10; i++) pouch.GetArtifact();   // ten Seed Pouches, as reward boxes pay them
         player.Run("press MenuAdventureIng UseSkipAdventure");
         Assert.Contains("positiveText_AOS: 10", player.Run("show"));
         player.Run("press PopupGem ButtonCallback true");
@@ -59,6 +61,7 @@ public class AdventureTests : PlayerTest
         screen = player.Run("show");
         Assert.Contains("MenuAdventureResult/titleText: Welcome back!", screen);
         Assert.Contains("lastStageText: Reached stage " + Run.stage, screen);
+        Assert.Contains("Seed reward +10%", screen);
 
         player.Run("press Tutorial EndTutorial");
         player.Run("press MenuAdventureResult ShowReward");
@@ -79,12 +82,12 @@ public class AdventureTests : PlayerTest
         Assert.Contains("titleText: Here are your rewards!", player.Run("show"));
         REWARD[] picked = { Run.rewardItem[0], Run.rewardItem[3] };
         Assert.Equal(60 + 3 * Array.FindAll(picked, r => r == REWARD.GEM).Length, Gems);
-        Assert.True(Seeds - seeds >= Run.rewardSeed.ToRawValue() * (1 + Multiplier(picked)));
+        Assert.True(Seeds - seeds >= Run.rewardSeed.ToRawValue() * (1 + Multiplier(picked)) * 1.1);
         Assert.Equal(Array.FindAll(picked, r => r >= REWARD.ITEM_NAMETAG && r <= REWARD.ITEM_FLOOR).Length,
             AchievementManager.instance.GetAchievement(AchievementManager.TYPE.ADV_ITEM).value.ToRawValue(), 3);
         int artifacts = 0;
         foreach (var artifact in ArtifactManager.instance.GetList()) artifacts += artifact.count;
-        Assert.Equal(Array.FindAll(picked, r => r >= REWARD.ARTIFACT_0).Length, artifacts);
+        Assert.Equal(10 + Array.FindAll(picked, r => r >= REWARD.ARTIFACT_0).Length, artifacts);
 
         seeds = Seeds;
         REWARD[] others = { Run.rewardItem[1], Run.rewardItem[2], Run.rewardItem[4], Run.rewardItem[5] };
@@ -93,8 +96,10 @@ public class AdventureTests : PlayerTest
         player.Run("press PopupGem ButtonCallback true");
         player.Run("wait 1");
         Assert.Equal(gems - 50 + 3 * Array.FindAll(others, r => r == REWARD.GEM).Length, Gems);
-        Assert.True(Seeds - seeds >= Run.rewardSeed.ToRawValue() * Multiplier(others));
-        Assert.Contains("titleText: Adventure complete!", player.Run("show"));
+        Assert.True(Seeds - seeds >= Run.rewardSeed.ToRawValue() * Multiplier(others) * 1.1);
+        screen = player.Run("show");
+        Assert.Contains("titleText: Adventure complete!", screen);
+        Assert.Contains("totalProduct: 1.51a/sec", screen);            // a box's name tag, put on the third pet, earns at once
         Assert.Empty(player.Errors);
     }
 
@@ -128,6 +133,12 @@ public class AdventureTests : PlayerTest
         Assert.Contains("costText_AOS: You need 10 more.", player.Run("show"));
         player.Run("press PopupGem ButtonCallback false");
         Assert.Equal(AdventureManager.Adventure.STATE.ING, Run.state);
+        player.Run("quit");
+        player.Launch(data);                          // relaunched mid-run: the pet still hits the enemy
+        player.Run("press MenuController ChangeMenu 1");
+        int stage = Run.stage;
+        player.Run("wait 5");
+        Assert.True(Run.stage > stage);
 
         player.Run("wait 63");
         player.Run("press Tutorial EndTutorial");

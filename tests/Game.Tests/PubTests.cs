@@ -78,7 +78,9 @@ public class PubTests : PlayerTest
         Pets(9, "2e18");
         Gift("coin", "1000");
         Gift("crystal", "30");
+        Assert.Contains("totalProduct: 136.09e/sec", player.Run("show"));
         player.Run("press GameController TransPub");
+        player.Run("drag -3000 0");                                    // the last pet, the top earner
         player.Run("press CostumePanel SetActive true");
         Area area = UIController.instance.pubArea.area;
         Assert.Contains("costumePanel/CostumeItem(Clone)/costText: 300", player.Run("show"));
@@ -117,6 +119,9 @@ public class PubTests : PlayerTest
         Assert.Equal(Google2u.ItemDecoOrder.Instance.GetRow("deco_002")._DecoOrder + area.cheeze.GetComponent<Renderer>().sortingOrder,
             pub.deco.GetComponent<Renderer>().sortingOrder);
         Assert.Contains("gems 20, coins 500,", player.Run("show"));
+        player.Run("press GameController TransMain");
+        player.Run("wait 1");
+        Assert.Contains("totalProduct: 176.89e/sec", player.Run("show"));   // the field earns the bonus at once
         Assert.Empty(player.Errors);
     }
 }
