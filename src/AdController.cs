@@ -110,6 +110,25 @@ public class AdController : MonoBehaviour
         CallStatic("static_init");
     }
 
+    void OnDestroy()
+    {
+        MoPubManager.onAdLoadedEvent -= OnBannerLoaded;
+        MoPubManager.onInterstitialLoadedEvent -= OnInterstitialLoaded;
+        MoPubManager.onInterstitialDismissedEvent -= OnInterstitialEnded;
+        MoPubManager.onInterstitialExpiredEvent -= OnInterstitialEnded;
+        MoPubManager.onInterstitialFailedEvent -= OnInterstitialEnded;
+        MoPubManager.onInterstitialShownEvent -= OnInterstitialEnded;
+        MoPubManager.onRewardedVideoLoadedEvent -= OnRewardedVideoLoadedEvent;
+        MoPubManager.onRewardedVideoFailedEvent -= OnRewardedVideoFailedEvent;
+        MoPubManager.onRewardedVideoExpiredEvent -= OnRewardedVideoExpiredEvent;
+        MoPubManager.onRewardedVideoClosedEvent -= OnRewardedVideoClosedEvent;
+        MoPubManager.onRewardedVideoFailedToPlayEvent -= OnRewardedVideoFailedToPlayEvent;
+        MoPubManager.onRewardedVideoLeavingApplicationEvent -= OnRewardedVideoFailedToPlayEvent;
+        MoPubManager.onRewardedVideoShownEvent -= OnRewardedVideoShownEvent;
+        MoPubManager.onRewardedVideoReceivedRewardEvent -= OnRewardedVideoReceivedRewardEvent;
+        TJPlacement.OnContentReady -= TapjoyContentReady;
+    }
+
     public void Tick()
     {
         timer += Time.deltaTime;

@@ -473,7 +473,8 @@ public class AreaManager : MonoBehaviour {
 			if ((notiType & 0x01) == 0x01 && plus > areaList[i].cheeze.careTick) {
 				plus = areaList[i].cheeze.careTick;
 				minArea = areaList[i];
-			} else if ((notiType & 0x02) == 0x02 && minus < areaList[i].cheeze.careTick) {
+			}
+			if ((notiType & 0x02) == 0x02 && minus < areaList[i].cheeze.careTick) {
 				minus = areaList[i].cheeze.careTick;
 				maxArea = areaList[i];
 			}

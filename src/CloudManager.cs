@@ -48,6 +48,15 @@ public class CloudManager : MonoBehaviour {
 		GooglePlayConnection.Instance.Connect();
 	}
 
+	void OnDestroy()
+	{
+		GooglePlaySavedGamesManager.ActionNewGameSaveRequest -= ActionNewGameSaveRequest;
+		GooglePlaySavedGamesManager.ActionGameSaveLoaded -= ActionGameSaveLoaded;
+		GooglePlaySavedGamesManager.ActionGameSaveResult -= ActionGameSaveResult;
+		GooglePlaySavedGamesManager.ActionConflict -= ActionConflict;
+		GooglePlayConnection.ActionPlayerConnected -= RequestRecentData;
+	}
+
 	public bool IsConnected() {
 		return isInit;
 	}
@@ -146,6 +155,7 @@ public class CloudManager : MonoBehaviour {
 			// When the levels are equal, nothing is loaded or saved.
 			if(level>currentLevel) { //load
 				Restore(data);
+				return;
 			} else if(currentLevel>level) { //save
 				Backup();
 			}

@@ -102,5 +102,6 @@ public class ProgressTests : PlayerTest
         Assert.Contains("area_1/canvas/nameText: Bean", player.Run("show"));
         player.Run("press PopupOption SetActive true");
         Assert.Contains("idText: " + id, player.Run("show"));   // the same player, whose saves stay readable
+        Assert.Empty(player.Errors);
     }
 }

@@ -28,6 +28,7 @@ public class SystemTests : PlayerTest
         string screen = player.Run("show");
         Assert.Contains("area_1/canvas/nameText: Bean", screen);
         Assert.DoesNotContain("tutorial INTRO", screen);   // ended tutorials come back with it
+        Assert.Empty(player.Errors);
     }
 
     [Fact]
@@ -63,6 +64,17 @@ public class SystemTests : PlayerTest
         Assert.Contains("bgmToggle: [ ]", screen);
         Assert.Contains("firstCareToggle: [x]", screen);
         Assert.Contains("lastCareToggle: [ ]", screen);
+
+        player.Run("press lastCareToggle isOn true");
+        player.Run("press PopupOption SaveOption");
+        player.Run("press PopupOption SetActive false");
+        Gift("seed", "100");
+        CallPet(2);
+        for (int i = 0; i < 10; i++) player.Run("tap area_1");   // Bean's care full: more care left than the second pet
+        player.Run("pause");
+        shown = player.Run("show");
+        Assert.Contains("s: Time for pet care: " + AreaManager.instance.GetArea(1).cheeze.GetName() + " needs your care!", shown);
+        Assert.Contains("s: Time for pet care: Your pets need your care!", shown);
     }
 
     [Fact]
