@@ -317,10 +317,18 @@ namespace GamePlayer
         }
 
         /// <summary>A push notification arrives: the JSON's "message" (else its "name") is the message and the other
-        /// members (or the "additionalData" object) are the additional data.</summary>
+        /// members (or the "additionalData" object) are the additional data. "tapjoy JSON": a Tapjoy message reaches
+        /// the Java side, whose native ad holds it until the game polls it.</summary>
         void Push(string json)
         {
+            bool tapjoy = json.StartsWith("tapjoy ", StringComparison.Ordinal);
+            if (tapjoy) json = json.Substring(7).Trim();
             if (!(MiniJSON.Json.Deserialize(json) is Dictionary<string, object> data)) { Write("push needs a JSON object"); return; }
+            if (tapjoy)
+            {
+                AndroidBridge.NativeAd.GetInstance().SetTapjoyMessage(json);
+                return;
+            }
             string message = data.TryGetValue("message", out object m) ? m?.ToString() : data.TryGetValue("name", out object n) ? n?.ToString() : "";
             Dictionary<string, object> extra;
             if (data.TryGetValue("additionalData", out object inner) && inner is Dictionary<string, object> d) extra = d;
@@ -335,7 +343,8 @@ namespace GamePlayer
 
         // ---- what is on screen ----
 
-        /// <summary>Every active Text with its path, then the wallet and the mode.</summary>
+        /// <summary>Every visible Text with its path, then the wallet, the mode, what is open, the side buttons, the ads
+        /// on the screen and the scheduled reminders.</summary>
         void Show()
         {
             foreach (GameObject root in Engine.SceneRoots())
@@ -375,13 +384,18 @@ namespace GamePlayer
             foreach (Button b in new[] { nav.questButton, nav.rewardButton, nav.careButton, nav.pubButton, AdController.instance.adButton })
                 if (b.gameObject.activeInHierarchy) buttons.Add(b.name);
             if (buttons.Count > 0) Write("buttons: " + string.Join(", ", buttons));
+            Write(string.Format("ads: banner {0}, interstitials shown {1}, rewarded videos shown {2}, native ad {3}, placements {4}",
+                MoPub.BannerVisible ? "shown" : "hidden", MoPub.InterstitialsShown, MoPub.RewardedVideosShown,
+                AndroidBridge.NativeAd.Showing ? "shown" : "hidden", TapjoyUnity.TJPlacement.Shown.Count == 0 ? "-" : string.Join(" ", TapjoyUnity.TJPlacement.Shown)));
             foreach (var n in UM_NotificationController.Instance.Scheduled)
                 Write(string.Format("notification in {0}s: {1}: {2}", n.seconds, n.title, n.message));
         }
 
+        /// <summary>The visible texts: on active objects, and not under a CanvasGroup faded out to alpha 0.</summary>
         static IEnumerable<(string, string)> Texts(GameObject go, string path)
         {
-            if (!go.activeSelf) yield break;
+            CanvasGroup group = go.GetComponent<CanvasGroup>();
+            if (!go.activeSelf || group != null && group.alpha == 0f) yield break;
             Text text = go.GetComponent<Text>();
             if (text != null && text.enabled && text.text.Length > 0) yield return (path, text.text);
             Toggle toggle = go.GetComponent<Toggle>();

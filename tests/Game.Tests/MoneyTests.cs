@@ -80,8 +80,8 @@ public class MoneyTests : PlayerTest
     public void AdsStartWithTheGameAndTheExitPromptShowsTheNativeAd()
     {
         player.Launch(data);
-        Assert.True(MoPub.BannerVisible);
-        Assert.Contains("APP_LAUNCH", TJPlacement.Shown);
+        Assert.Contains("ads: banner shown, interstitials shown 0, rewarded videos shown 0, native ad hidden, placements APP_LAUNCH",
+            player.Run("show"));
         Assert.True(AndroidBridge.NativeAd.Initialized);
         // The 100 px phone banner fits the menu bar's 112 units, so the bar keeps its layout.
         Assert.Equal(112f, UIController.instance.menuController.bannerBoard.sizeDelta.y);
@@ -112,12 +112,12 @@ public class MoneyTests : PlayerTest
         player.Run("push {\"message\":\"gift-3\",\"ticket\":3,\"name\":\"Tickets\",\"desc\":\"Three tickets\"}");
         player.Run("key Escape");   // back collects the gift
 
-        const string coins = "{\"name\":\"tj-1\",\"coin\":40,\"desc\":\"Forty coins\"}";
-        AndroidBridge.NativeAd.GetInstance().SetTapjoyMessage(coins);
+        const string coins = "push tapjoy {\"name\":\"tj-1\",\"coin\":40,\"desc\":\"Forty coins\"}";
+        player.Run(coins);
         player.Run("wait 1.2");
         Assert.Contains("PopupGetPush/rewardText: 40", player.Run("show"));
         player.Run("press PopupGetPush GetReward");
-        AndroidBridge.NativeAd.GetInstance().SetTapjoyMessage(coins);
+        player.Run(coins);
         player.Run("wait 1.2");
         Assert.Contains("wallet: seeds 100, gems 15, coins 40, tickets 8", player.Run("show"));
     }
