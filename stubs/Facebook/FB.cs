@@ -44,15 +44,12 @@ namespace Facebook.Unity
     {
         // Test side: whether the graph reports the page as liked.
         public static bool PageLiked;
-        // Host side: whether the game reported an app activation.
-        public static bool AppActivated { get; private set; }
-
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn { get; private set; }
 
         static FB()
         {
-            Engine.Resetting += () => PageLiked = AppActivated = IsInitialized = IsLoggedIn = false;
+            Engine.Resetting += () => PageLiked = IsInitialized = IsLoggedIn = false;
         }
 
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
@@ -66,7 +63,6 @@ namespace Facebook.Unity
 
         public static void ActivateApp()
         {
-            AppActivated = true;
         }
 
         // The person signs in and grants what was asked.

@@ -21,10 +21,7 @@ public static class MoPub
     static readonly HashSet<string> loadedInterstitials = new HashSet<string>();
 
     // Host side: what the ads did.
-    public static string BannerAdUnit { get; private set; }
     public static bool BannerVisible { get; private set; }
-    public static bool LocationSupport { get; private set; }
-    public static bool RewardedVideoInitialized { get; private set; }
     public static int InterstitialsShown { get; private set; }
     public static int RewardedVideosShown { get; private set; }
 
@@ -34,8 +31,7 @@ public static class MoPub
         {
             readyVideos.Clear();
             loadedInterstitials.Clear();
-            BannerAdUnit = null;
-            BannerVisible = LocationSupport = RewardedVideoInitialized = false;
+            BannerVisible = false;
             InterstitialsShown = RewardedVideosShown = 0;
         };
     }
@@ -48,12 +44,10 @@ public static class MoPub
 
     public static void enableLocationSupport(bool shouldUseLocation)
     {
-        LocationSupport = shouldUseLocation;
     }
 
     public static void createBanner(string adUnitId, MoPubAdPosition position)
     {
-        BannerAdUnit = adUnitId;
         Engine.Later(() => MoPubManager.onAdLoadedEvent?.Invoke(BannerHeight));
     }
 
@@ -85,7 +79,6 @@ public static class MoPub
 
     public static void initializeRewardedVideo()
     {
-        RewardedVideoInitialized = true;
     }
 
     public static void requestRewardedVideo(string adUnitId, List<MoPubMediationSetting> mediationSettings = null, string keywords = null, double latitude = 99999, double longitude = 99999, string customerId = null)

@@ -1,4 +1,4 @@
-// Stands in for the OneSignal Unity SDK (1.x): keeps the notification handler and records tags.
+// Stands in for the OneSignal Unity SDK (1.x): keeps the notification handler; tags go nowhere.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,16 +9,12 @@ public class OneSignal
     static NotificationReceived handler;
     static List<(string message, Dictionary<string, object> data)> pending = new List<(string, Dictionary<string, object>)>();
 
-    // Host side: the tags the game sent.
-    public static readonly Dictionary<string, string> Tags = new Dictionary<string, string>();
-
     static OneSignal()
     {
         Engine.Resetting += () =>
         {
             handler = null;
             pending.Clear();
-            Tags.Clear();
         };
     }
 
@@ -33,7 +29,6 @@ public class OneSignal
 
     public static void SendTag(string tagName, string tagValue)
     {
-        Tags[tagName] = tagValue;
     }
 
     // Host side: a push notification arrives while the app runs.

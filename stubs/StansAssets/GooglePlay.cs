@@ -143,7 +143,7 @@ public class GooglePlaySavedGamesManager : SA_Singleton<GooglePlaySavedGamesMana
     {
         Engine.Later(() =>
         {
-            // Opening a snapshot that doesn't exist yet creates it empty, as Google Play's open does.
+            // A snapshot that doesn't exist yet loads empty; nothing is stored until it is saved.
             Stored stored;
             if (!ReadAll().TryGetValue(name, out stored)) stored = new Stored { Title = name, Description = "", Data = "" };
             ActionGameSaveLoaded?.Invoke(new GP_SpanshotLoadResult(true, "Snapshot loaded: " + name, ToSnapshot(stored)));

@@ -5,14 +5,12 @@ using UnityEngine;
 
 public class UM_GameServiceManager : SA_Singleton<UM_GameServiceManager>
 {
-    // Host side: the connection and every request, one line each.
-    public bool IsConnected { get; private set; }
+    // Host side: every request, one line each.
     public readonly List<string> Requests = new List<string>();
 
     public void Connect()
     {
         Ask("Connect");
-        Engine.Later(() => IsConnected = true);
     }
 
     public void ShowLeaderBoardUI(string id)
@@ -64,17 +62,8 @@ public class UM_NotificationController : SA_Singleton<UM_NotificationController>
 
 public static class UM_AdManager
 {
-    // Host side: whether the game started the ads.
-    public static bool IsInited { get; private set; }
-
-    static UM_AdManager()
-    {
-        Engine.Resetting += () => IsInited = false;
-    }
-
     public static void Init()
     {
-        IsInited = true;
     }
 }
 

@@ -1,4 +1,4 @@
-// Stands in for the Tapjoy Unity plugin: records the user data and tracked events; placements get content on the next frame.
+// Stands in for the Tapjoy Unity plugin: records the tracked events; placements get content on the next frame.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -6,43 +6,28 @@ namespace TapjoyUnity
 {
     public static class Tapjoy
     {
-        // Host side: what the game told the service.
-        public static string UserId { get; private set; }
-        public static int UserLevel { get; private set; }
-        public static int FriendCount { get; private set; }
-        public static readonly Dictionary<int, string> Cohorts = new Dictionary<int, string>();
-        // One line an event: "category,name,parameter1,parameter2,value".
+        // Host side: one line an event: "category,name,parameter1,parameter2,value".
         public static readonly List<string> TrackedEvents = new List<string>();
 
         static Tapjoy()
         {
-            Engine.Resetting += () =>
-            {
-                UserId = null;
-                UserLevel = FriendCount = 0;
-                Cohorts.Clear();
-                TrackedEvents.Clear();
-            };
+            Engine.Resetting += () => TrackedEvents.Clear();
         }
 
         public static void SetUserID(string userId)
         {
-            UserId = userId;
         }
 
         public static void SetUserLevel(int userLevel)
         {
-            UserLevel = userLevel;
         }
 
         public static void SetUserFriendCount(int friendCount)
         {
-            FriendCount = friendCount;
         }
 
         public static void SetUserCohortVariable(int variableIndex, string value)
         {
-            Cohorts[variableIndex] = value;
         }
 
         public static void TrackEvent(string category, string name, long value)

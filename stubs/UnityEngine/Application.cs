@@ -65,7 +65,6 @@ namespace UnityEngine
     {
         /// <summary>The frame step: 1/30 s.</summary>
         public static float deltaTime { get { return 1f / 30f; } }
-        public static float time { get { return (float)Engine.now; } }
         /// <summary>Game time: frames are the only clock.</summary>
         public static float realtimeSinceStartup { get { return (float)Engine.now; } }
     }

@@ -12,17 +12,15 @@ namespace UnityEngine
 
     public sealed class BoxCollider2D : Collider2D
     {
-        [SerializeField] Vector2 m_Offset;
         [SerializeField] Vector2 m_Size = new Vector2(1, 1);
 
-        public Vector2 offset { get { return m_Offset; } set { m_Offset = value; } }
         public Vector2 size { get { return m_Size; } set { m_Size = value; } }
 
-        /// <summary>World bounds from position, offset, size and lossy scale.</summary>
+        /// <summary>World bounds from position, size and lossy scale.</summary>
         internal void Bounds(out Vector2 min, out Vector2 max)
         {
             Vector3 s = transform.lossyScale, p = transform.position;
-            float cx = p.x + m_Offset.x * s.x, cy = p.y + m_Offset.y * s.y;
+            float cx = p.x, cy = p.y;
             float hx = System.Math.Abs(m_Size.x * s.x) / 2, hy = System.Math.Abs(m_Size.y * s.y) / 2;
             min = new Vector2(cx - hx, cy - hy);
             max = new Vector2(cx + hx, cy + hy);
@@ -45,12 +43,10 @@ namespace UnityEngine
     public sealed class Rigidbody2D : Component
     {
         [SerializeField] bool m_IsKinematic;
-        [SerializeField] float m_GravityScale = 1f;
 
         public Vector2 velocity { get; set; }
         public float angularVelocity { get; set; }
         public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
-        public float gravityScale { get { return m_GravityScale; } set { m_GravityScale = value; } }
 
         internal bool Moves { get { return !m_IsKinematic && gameObject.activeInHierarchy; } }
     }
@@ -120,7 +116,7 @@ namespace UnityEngine
             foreach (var body in bodies)
             {
                 if (!body.Moves) continue;
-                body.velocity = body.velocity + new Vector2(0, Gravity * body.gravityScale * dt);
+                body.velocity = body.velocity + new Vector2(0, Gravity * dt);
                 body.transform.position = body.transform.position + (Vector3)(body.velocity * dt);
                 var box = body.GetComponent<BoxCollider2D>();
                 if (box == null || !box.Live) continue;

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UI components (UnityEngine.UI and CanvasGroup), which hold their state and draw nothing:
-// Graphic, Text, Image, RawImage, Selectable, Button (onClick), Toggle (onValueChanged) and ToggleGroup, Slider,
+// Graphic, Text, Image, RawImage, Selectable, Button, Toggle (onValueChanged) and ToggleGroup, Slider,
 // InputField, Scrollbar.
 using System;
 using System.Collections.Generic;
@@ -68,15 +68,6 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
-        public sealed class ButtonClickedEvent
-        {
-            readonly List<Action> listeners = new List<Action>();
-            public void AddListener(Action call) { listeners.Add(call); }
-            public void Invoke() { foreach (var call in listeners.ToArray()) call(); }
-        }
-
-        readonly ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get { return m_OnClick; } }
     }
 
     public class Toggle : Selectable

@@ -1,6 +1,6 @@
 using Xunit;
 
-// Issue 6, the field: harvest, production, new pets and names, new lines, scrolling.
+// The field: harvest, production, new pets and names, new lines, scrolling.
 public class FieldTests : PlayerTest
 {
     public FieldTests() { Start(); }

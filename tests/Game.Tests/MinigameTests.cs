@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Issue 11: the pub minigame (Minigame_02), its double reward, tickets and the interstitial.
+// The pub minigame (Minigame_02): play, its double reward, tickets and the interstitial.
 public class MinigameTests : PlayerTest
 {
     /// <summary>Nine pets, the pub and its minigame page, past their tutorials.</summary>

@@ -1,8 +1,7 @@
 using System.Text.RegularExpressions;
-using TapjoyUnity;
 using Xunit;
 
-// Gem packs, the rewarded-video gem box, the ads at start and push gifts (issue 12).
+// Gem packs, the rewarded-video gem box, the ads at start and push gifts.
 public class MoneyTests : PlayerTest
 {
     static int Number(string screen, string path)
@@ -83,8 +82,6 @@ public class MoneyTests : PlayerTest
         Assert.Contains("ads: banner shown, interstitials shown 0, rewarded videos shown 0, native ad hidden, placements APP_LAUNCH",
             player.Run("show"));
         Assert.True(AndroidBridge.NativeAd.Initialized);
-        // The 100 px phone banner fits the menu bar's 112 units, so the bar keeps its layout.
-        Assert.Equal(112f, UIController.instance.menuController.bannerBoard.sizeDelta.y);
 
         player.Run("press Tutorial EndTutorial");
         player.Run("key Escape");

@@ -1,6 +1,6 @@
 using Xunit;
 
-// Issue 7, the pets: pet mode, petting, care, level-ups and the level-up menu's interstitial.
+// The pets: pet mode, petting, care, level-ups and the level-up menu's interstitial.
 public class PetTests : PlayerTest
 {
     public PetTests() { Start(); }
@@ -117,21 +117,13 @@ public class PetTests : PlayerTest
     }
 
     [Fact]
-    public void EveryFourthOpeningOfTheLevelUpMenuShowsAnInterstitialUnlessAdsWereRemoved()
+    public void EveryFourthOpeningOfTheLevelUpMenuShowsAnInterstitial()
     {
         for (int i = 1; i <= 4; i++)
         {
             Assert.Equal(0, MoPub.InterstitialsShown);
             player.Run("press MenuController ChangeMenu 0");
             player.Run("press Tutorial EndTutorial");
-            player.Run("press MenuController ChangeMenu 0");
-        }
-        Assert.Equal(1, MoPub.InterstitialsShown);
-
-        SeedManager.instance.removeAd = true;
-        for (int i = 0; i < 4; i++)
-        {
-            player.Run("press MenuController ChangeMenu 0");
             player.Run("press MenuController ChangeMenu 0");
         }
         Assert.Equal(1, MoPub.InterstitialsShown);

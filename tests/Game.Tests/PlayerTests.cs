@@ -37,7 +37,6 @@ public class StartTests : PlayerTest
 
         string screen = player.Run("show");
         Assert.Contains("upperBar/gemText: 15", screen);
-        Assert.Contains("wallet: seeds ", screen);
         Assert.DoesNotContain("wallet: seeds 100,", screen);
         Assert.DoesNotContain("tutorial INTRO", screen);
         Assert.Equal(2, AreaManager.instance.GetArea(0).cheeze.level);

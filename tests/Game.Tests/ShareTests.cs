@@ -3,7 +3,7 @@ using Facebook.Unity;
 using TapjoyUnity;
 using Xunit;
 
-// Sharing pictures of the field, a pet, the pub or a pet card, and liking the Facebook page (issue 13).
+// Sharing pictures of the field, a pet, the pub or a pet card, and liking the Facebook page.
 public class ShareTests : PlayerTest
 {
     int Pictures(string app)
