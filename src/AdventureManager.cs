@@ -410,7 +410,7 @@ public class AdventureManager : MonoBehaviour {
 				}
 			}
 			chzProduct = Unit.Parse(split[2]);
-			chzProductPerOne = chzProduct / areaList.Count;
+			if (areaList.Count > 0) chzProductPerOne = chzProduct / areaList.Count;
 			stage = int.Parse(split[3]);
 			rewardSeed = Unit.Parse(split[4]);
 			rewardGem = int.Parse(split[5]);

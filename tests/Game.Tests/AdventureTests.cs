@@ -101,6 +101,14 @@ public class AdventureTests : PlayerTest
         Assert.Contains("titleText: Adventure complete!", screen);
         Assert.Contains("totalProduct: 1.51a/sec", screen);            // a box's name tag, put on the third pet, earns at once
         Assert.Empty(player.Errors);
+
+        player.Run("press MenuController ChangeMenu -1");
+        player.Run("press MenuController ChangeMenu 1");
+        player.Run("press MenuAdventurePick ButtonCallback");           // Go with no pet picked: nothing is sent
+        player.Run("quit");
+        player.Launch(data);                                            // and the farm still loads
+        player.Run("press MenuController ChangeMenu 1");
+        Assert.Contains("MenuAdventurePick/pdText: Pet attack: ", player.Run("show"));
     }
 
     static int Multiplier(REWARD[] rewards)
