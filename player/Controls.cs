@@ -264,8 +264,9 @@ namespace GamePlayer
                 foreach (Control.Call call in control.calls)
                 {
                     GameObject on = call.target is Component c ? c.gameObject : call.target as GameObject;
-                    if (on == target && call.method == method &&
-                        (argument == null || call.argument == null || string.Equals(call.argument, argument, StringComparison.OrdinalIgnoreCase)))
+                    // An argument reaches a fixed one, or a control that passes its own value (all but a Button).
+                    if (on == target && call.method == method && (argument == null || (call.argument == null
+                        ? !(go.GetComponent<Selectable>() is Button) : string.Equals(call.argument, argument, StringComparison.OrdinalIgnoreCase))))
                         return control;
                 }
             for (int i = 0; i < go.transform.childCount; i++)
@@ -276,18 +277,25 @@ namespace GamePlayer
             return null;
         }
 
-        /// <summary>Shown: active, interactable (also through every CanvasGroup above it) and not covered by a shown
-        /// control among its children, which takes the touch first.</summary>
+        /// <summary>Shown: active, interactable (also through every CanvasGroup above it) and not covered: not by the
+        /// title, which is drawn over the game's scene while it is loaded; not by an open popup (an active child of
+        /// Popups), unless it is in Popups or among the tutorial's step buttons, which are drawn over them; and not
+        /// by a shown control among its children, which takes the touch first.</summary>
         public static bool Shown(GameObject go)
         {
-            if (!go.activeInHierarchy) return false;
+            if (!go.activeInHierarchy || UnityEngine.Object.FindObjectOfType<TitleLoading>()) return false;
             Selectable selectable = go.GetComponent<Selectable>();
             if (selectable != null && !selectable.interactable) return false;
+            bool overPopups = false;
             for (Transform t = go.transform; t != null; t = t.parent)
             {
                 CanvasGroup group = t.gameObject.GetComponent<CanvasGroup>();
                 if (group != null && !group.interactable) return false;
+                overPopups |= t.gameObject.GetComponent<PopupManager>() != null || t.gameObject.GetComponent<TutorialManager>() != null;
             }
+            Transform popups = overPopups ? null : UnityEngine.Object.FindObjectOfType<PopupManager>().transform;
+            for (int i = 0; popups != null && i < popups.childCount; i++)
+                if (popups.GetChild(i).gameObject.activeSelf) return false;
             for (int i = 0; i < go.transform.childCount; i++)
             {
                 GameObject child = go.transform.GetChild(i).gameObject;

@@ -164,6 +164,8 @@ public class QuestTests : PlayerTest
         Assert.Contains("nameText: Pet Collector Lv.2", screen);
         Assert.Contains("descText: Pets on the farm: 3/6", screen);
 
+        Assert.Contains("no shown button", player.Run("press UIController ShowRank"));   // the open popup covers it
+        player.Run("press Popups/PopupAchievement SetActive false");
         player.Run("press UIController ShowRank");
         player.Run("press UIController ShowAchievement");
         Assert.Equal(new[] { "Connect", "ShowLeaderBoardUI AdventureRank", "Connect", "ShowAchievementsUI" },
