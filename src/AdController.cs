@@ -269,6 +269,7 @@ public class AdController : MonoBehaviour
         if (!SeedManager.instance.removeAd && !interstitialLoading)
         {
             MoPub.requestInterstitialAd(interstitialAdUnit);
+            interstitialLoading = true;
         }
     }
 
@@ -423,10 +424,14 @@ public class AdController : MonoBehaviour
 
     string GetTapjoyMessage()
     {
-        AndroidJavaClass cls = new AndroidJavaClass("com.jalneria.cheezefarm.NativeAd");
-        AndroidJavaObject jc = cls.CallStatic<AndroidJavaObject>("GetInstance");
+        if (Application.platform != RuntimePlatform.Android)
+            return null;
 
-        return jc.Call<string>("GetTapjoyMessage");
+        using (AndroidJavaClass cls = new AndroidJavaClass("com.jalneria.cheezefarm.NativeAd"))
+        using (AndroidJavaObject jc = cls.CallStatic<AndroidJavaObject>("GetInstance"))
+        {
+            return jc.Call<string>("GetTapjoyMessage");
+        }
     }
 
     string adColonyZoneID;

@@ -50,6 +50,7 @@ public class AdventureManager : MonoBehaviour {
 				// Time ran out mid-fight, so only the damage dealt to the current enemy is paid.
 				adventure.rewardSeed += adventure.enemyData.Hp - adventure.enemyHp;
 				adventure.SetState(Adventure.STATE.END);
+				return;
 			}
 
 			if (adventure.moveTick > 0)
@@ -114,14 +115,14 @@ public class AdventureManager : MonoBehaviour {
 
 	public void Skip(float dt)
 	{
-		// Replays as many ticks as dt covers at the current frame time; once the run leaves ING,
-		// the remaining iterations do nothing.
+		// Replays as many ticks as dt covers at the current frame time, without the panel's hit
+		// and clear effects; once the run leaves ING, the remaining iterations do nothing.
 		float total = dt/Time.deltaTime;
 		for (int i=0; i<total; i++)
 		{
 			if (adventure.state == Adventure.STATE.ING)
 			{
-				Tick(false);
+				Tick(true);
 			}
 		}
 	}

@@ -191,9 +191,11 @@ public class AreaManager : MonoBehaviour {
 			
 			float realSecond = second;
 			if (areaList[i].cheeze.status == Cheeze.STATUS_TYPE.FIELD) {
-				// Production only runs while the care timer lasts, so the elapsed seconds are
-				// capped at careTick.
-				if (areaList[i].cheeze.careTick < realSecond) { realSecond = areaList[i].cheeze.careTick; }
+				// Production only runs while the care timer lasts: any stack bonus time, during
+				// which it is frozen, then careTick drained at the artifact factor per second.
+				float careSecond = areaList[i].cheeze.careTick / ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.CHZ_STACK).effectAmount;
+				if (stackB.IsActive() && areaList[i].cheeze.careTick > 0) { careSecond += stackB.effectTick; }
+				if (careSecond < realSecond) { realSecond = careSecond; }
 				if (realSecond > 0) {
 					Unit pdAmount = areaList[i].GetProductAmount(0);
 					if (productB.IsActive()) {

@@ -711,7 +711,7 @@ public class Cheeze : MonoBehaviour {
 	/// </summary>
 	public void ParseData(string data) {
         enabled = false;
-        String[] strings = data.Split('@');
+        String[] strings = data.Split(new char[] { '@' }, 13);
 
 		if(strings.Length < 1 || !int.TryParse(strings[0], out level)) {
 			level = 1;
@@ -755,8 +755,7 @@ public class Cheeze : MonoBehaviour {
         {
             isShared = false;
         }
-        // The name is the last field and is read only from index 12, so a name that contains '@'
-        // is cut at its first '@'.
+        // The name is the last field, so the split stops at index 12 and a name keeps any '@'.
         if (strings.Length > 12 && !string.IsNullOrEmpty (strings [12])) {
 			chzName = strings [12];
 		} else if (SecurePlayerPrefs.HasKey (string.Format ("{0}_username", localTransform.name))) {

@@ -207,7 +207,7 @@ public class CloudManager : MonoBehaviour {
 		int server_level = (int) (long) server_data["level"];
 		Dictionary<string, object> local_data = (Dictionary<string, object>) MiniJSON.Json.Deserialize(local_snapshot.stringData);
 		int local_level = (int) (long) local_data["level"];
-		GP_Snapshot snapshot = local_level > server_level ? server_snapshot : local_snapshot;
+		GP_Snapshot snapshot = local_level > server_level ? local_snapshot : server_snapshot;
 		result.Resolve(snapshot);
 	}
 

@@ -61,7 +61,7 @@ public class MenuAdventurePick : MonoBehaviour
         for(int i = 0; i < areaList.Length; i++)
         {
             // This runs every frame, so a character that stops being idle or gets a quest leaves
-            // the highlight at once.
+            // the highlight and the picks at once.
             if(!areaList[i].IsEmpty() && areaList[i].cheeze.status == Cheeze.STATUS_TYPE.FIELD && !areaList[i].cheeze.haveQuest)
             {
                 // SetAnimation is called only when the group first turns on, not again on every
@@ -83,6 +83,7 @@ public class MenuAdventurePick : MonoBehaviour
             else
             {
                 this.areaList[i].advGroup.gameObject.SetActive(false);
+                if(areaList[i].advPick.activeSelf) PickArea(areaList[i]);
 
                 if(!areaList[i].IsEmpty())
                 {

@@ -68,6 +68,7 @@ public class MenuCollection : MonoBehaviour
       rt.SetParent(artifactContentPanel, false);
       rt.anchoredPosition = new Vector2(0f, -15f - i * (rt.sizeDelta.y + 15f));
       artifactItems[i] = obj.GetComponent<MenuCollectionArtifact>();
+      artifactItems[i].SetArtifact(arts[i]);
       artifactContentPanel.sizeDelta += new Vector2(0f, rt.sizeDelta.y + 15f);
     }
   }

@@ -171,11 +171,11 @@ public class MenuController : MonoBehaviour
 
   public void SetBannerBoard(int height)
   {
-    // Heights up to 112 are ignored, keeping the default layout.
+    // Heights up to 112 are ignored, keeping the default layout. A folded bar stays 135 lower.
     if (height > 112)
     {
       bannerBoard.sizeDelta = new Vector2(bannerBoard.sizeDelta.x, height);
-			rtTransform.anchoredPosition = new Vector2(0f, height - 112);
+			rtTransform.anchoredPosition = new Vector2(0f, (isFold ? -135f : 0f) + height - 112);
 			petBoard.anchoredPosition = new Vector2(0f, height - 112);
     }
   }

@@ -69,8 +69,8 @@ public class MenuShopPanel : MonoBehaviour
       }
       seed *= bonus.effectAmount;
       seedText.text = seed.ToUnitString();
-      // Overrides the status check, so a zero payout disables the button even when buyable.
-      button.interactable = seed.value > 0;
+      // A zero payout also disables the button, on top of the status check.
+      button.interactable = button.interactable && seed.value > 0;
     }
   }
 

@@ -188,7 +188,7 @@ public class MinigameController : MonoBehaviour
 
             case STATE.PLAY:
                 playScoreSlider.value = (float)minigame.score / (float)minigame.goal;
-                playTimeText.text = minigame.timer.ToString("n0");
+                playTimeText.text = Mathf.CeilToInt(minigame.timer).ToString("n0");
 
                 minigame.Tick();
 

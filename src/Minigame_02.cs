@@ -160,18 +160,20 @@ public class Minigame_02 : MinigameCommon
     }
 
     /// <summary>
-    /// Making a body kinematic stops it moving, so velocity and spin are saved first to let Resume
-    /// restore them.
+    /// A kinematic body still moves at its velocity, so velocity and spin are saved for Resume
+    /// and then zeroed. A body already paused keeps what was saved.
     /// </summary>
     public override void Pause()
     {
         for (int i = 0; i < itemArray.Length; i++)
         {
-            if (itemArray[i].gameObject.activeSelf)
+            if (itemArray[i].gameObject.activeSelf && !itemRigid[i].isKinematic)
             {
                 itemPauseVec[i] = itemRigid[i].velocity;
                 itemPauseVecAngle[i] = itemRigid[i].angularVelocity;
                 itemRigid[i].isKinematic = true;
+                itemRigid[i].velocity = Vector2.zero;
+                itemRigid[i].angularVelocity = 0.0f;
             }
         }
     }

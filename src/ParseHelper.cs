@@ -133,10 +133,12 @@ public class ParseHelper : MonoBehaviour
         var header = new Dictionary<string, string>();
         header.Add("X-Parse-Application-Id", "YOUR_PARSE_APPLICATION_ID");
         header.Add("X-Parse-REST-API-Key", "YOUR_PARSE_REST_API_KEY");
-        // No body is sent; the override header alone marks this as a delete.
+        // WWW sends a GET when there is no body, so an empty JSON body makes it a POST, which the
+        // override header marks as a delete.
         header.Add("X-HTTP-Method-Override", "DELETE");
+        header.Add("Content-Type", "application/json");
 
-        WWW www = new WWW("https://api.parse.com/1/classes/LoadError/" + objectId, (byte[])null, header);
+        WWW www = new WWW("https://api.parse.com/1/classes/LoadError/" + objectId, System.Text.Encoding.UTF8.GetBytes("{}"), header);
         StartCoroutine(WaitForRequest(www, callback));
     }
 

@@ -23,11 +23,11 @@ public class PopupLineOpen : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Runs the stored action whatever isYes is, so closing with Escape triggers it too.
+	/// Runs the stored action only on yes; No and Escape just close.
 	/// </summary>
 	public void ButtonCallback(bool isYes) {
 		if(func != null) {
-			func();
+			if(isYes) func();
 			// Cleared so each ShowOpen action runs at most once.
 			func = null;
 		}

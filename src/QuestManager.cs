@@ -413,11 +413,10 @@ public class QuestManager : MonoBehaviour
                 case QuestManager.TYPE.CHEEZE_ITEM_COLLECT:     //  정체 열매 도감 수집
                     return false;
 
-                // The row check uses areaIndex left over from the last offer, not the candidate
-                // plot, and needs at least two occupied plots in that row.
+                // Needs at least two occupied plots in the candidate plot's row.
                 case QuestManager.TYPE.ADVENTURE_SEND_LINE:     //  모험 한 줄 보내기
                     int cheezeCount = 0;
-                    int areaLine = (int)(areaIndex / 3);
+                    int areaLine = (int)(area.areaIndex / 3);
                     for (int i = areaLine * 3; i < areaLine * 3 + 3; i++)
                     {
                         Area area2 = AreaManager.instance.GetArea(i);

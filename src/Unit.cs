@@ -151,6 +151,11 @@ public struct Unit {
 			this.unit--;
 		}
 
+		if(this.value == 0)
+		{
+			this.unit = 0;
+		}
+
 		isStringReady = false;
 		
 		return this;

@@ -45,9 +45,11 @@ public class UnityWrapper : MonoBehaviour
         try
         {
             // 안드로이드 Player class 가져오기
-            AndroidJavaClass obj = new AndroidJavaClass("com.jalneria.utils.UnityWrapper");
-            // Any exception is logged and reported as no video available.
-            return obj.CallStatic<bool>("HasRewardedVideo", adUnitId);
+            using (AndroidJavaClass obj = new AndroidJavaClass("com.jalneria.utils.UnityWrapper"))
+            {
+                // Any exception is logged and reported as no video available.
+                return obj.CallStatic<bool>("HasRewardedVideo", adUnitId);
+            }
 
         }
         catch (System.Exception e)
@@ -86,8 +88,10 @@ public class UnityWrapper : MonoBehaviour
         try
         {
             // 안드로이드 Player class 가져오기
-            AndroidJavaClass obj = new AndroidJavaClass("com.jalneria.utils.UnityWrapper");
-            obj.CallStatic(methodName, args);
+            using (AndroidJavaClass obj = new AndroidJavaClass("com.jalneria.utils.UnityWrapper"))
+            {
+                obj.CallStatic(methodName, args);
+            }
 
         }
         catch (System.Exception e)

@@ -1,4 +1,5 @@
 // Stands in for the Parse REST endpoint that ParseHelper calls: classes/LoadError on 127.0.0.1, kept as JSON files.
+// As Parse does, it honours X-HTTP-Method-Override on a POST only.
 using System;
 using System.IO;
 using System.Net;
@@ -74,7 +75,7 @@ namespace Parse
         static void Answer(HttpListenerContext context)
         {
             HttpListenerRequest request = context.Request;
-            string method = request.Headers["X-HTTP-Method-Override"] ?? request.HttpMethod;
+            string method = request.HttpMethod == "POST" ? request.Headers["X-HTTP-Method-Override"] ?? "POST" : request.HttpMethod;
             string path = request.Url.AbsolutePath.TrimEnd('/');
             string id = path.StartsWith(ClassPath + "/") ? path.Substring(ClassPath.Length + 1) : null;
             string body;

@@ -1,6 +1,6 @@
 // Stand-in for Unity's Java bridge (AndroidJavaClass, AndroidJavaObject, AndroidJavaRunnable): a Java class
 // "a.b.c.Name" is the C# stand-in class AndroidBridge.Name (stubs/Android); calls reach its members by
-// reflection, and an AndroidJavaObject wraps a C# object.
+// reflection, and an AndroidJavaObject wraps a C# object (there is no Java reference to release on Dispose).
 using System;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public delegate void AndroidJavaRunnable();
 
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic;
         internal readonly Type type;
@@ -20,6 +20,8 @@ namespace UnityEngine
             this.type = type;
             this.target = target;
         }
+
+        public void Dispose() { }
 
         public void Call(string methodName, params object[] args) { Invoke(methodName, BindingFlags.Instance, args); }
         public ReturnType Call<ReturnType>(string methodName, params object[] args) { return Convert<ReturnType>(Invoke(methodName, BindingFlags.Instance, args)); }

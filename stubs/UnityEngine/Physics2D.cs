@@ -1,6 +1,7 @@
-// Stand-in for Unity's 2D physics: BoxCollider2D, Rigidbody2D (moved each frame by velocity and gravity unless
-// kinematic; a collider without a body stops it, with no bounce), OnCollisionEnter2D when a body's collider starts
-// touching another, Physics2D.GetRayIntersection, RaycastHit2D, Collision2D and LayerMask.NameToLayer.
+// Stand-in for Unity's 2D physics: BoxCollider2D, Rigidbody2D (moved each frame by velocity and gravity; a kinematic
+// one by its velocity alone, meeting nothing; a collider without a body stops it, with no bounce), OnCollisionEnter2D
+// when a body's collider starts touching another, Physics2D.GetRayIntersection, RaycastHit2D, Collision2D and
+// LayerMask.NameToLayer.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -115,6 +116,8 @@ namespace UnityEngine
             var bodies = Engine.bodies.ToArray();
             foreach (var body in bodies)
             {
+                if (body.isKinematic && body.gameObject.activeInHierarchy)
+                    body.transform.position = body.transform.position + (Vector3)(body.velocity * dt);
                 if (!body.Moves) continue;
                 body.velocity = body.velocity + new Vector2(0, Gravity * dt);
                 body.transform.position = body.transform.position + (Vector3)(body.velocity * dt);

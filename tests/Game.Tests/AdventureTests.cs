@@ -54,8 +54,10 @@ public class AdventureTests : PlayerTest
         for (int i = 0; i < 10; i++) pouch.GetArtifact();   // ten Seed Pouches, as reward boxes pay them
         player.Run("press MenuAdventureIng UseSkipAdventure");
         Assert.Contains("positiveText_AOS: 10", player.Run("show"));
+        Ing.defeatEffect.Play("-");
         player.Run("press PopupGem ButtonCallback true");
         Assert.Equal(AdventureManager.Adventure.STATE.END, Run.state);
+        Assert.Equal("-", Ing.defeatEffect.playedState);                // the skipped fights play no effects
         Assert.Equal(60, Gems);
         player.Run("wait 3");
         screen = player.Run("show");
@@ -123,9 +125,12 @@ public class AdventureTests : PlayerTest
     {
         Start();
         Pets(3, "20000");
-        player.Run("wait 60");                                          // every pet needs care
         player.Run("press MenuController ChangeMenu 1");
         player.Run("press Tutorial EndTutorial");
+        player.Run("tap area_1");
+        Assert.DoesNotContain("pdText: Pet attack: 0 /", player.Run("show"));
+        player.Run("wait 60");                                          // every pet needs care: the pick drops
+        Assert.Contains("pdText: Pet attack: 0 /", player.Run("show"));
         player.Run("tap area_1");
         Assert.Contains("pdText: Pet attack: 0 /", player.Run("show"));
         player.Run("press MenuAdventurePick ButtonCallback");
@@ -134,7 +139,7 @@ public class AdventureTests : PlayerTest
 
         Shop(2);                                      // care for all: the last 10 gems
         player.Run("press MenuController ChangeMenu 1");
-        player.Run("tap area_1");
+        player.Run("tap area_" + (Array.FindIndex(AreaManager.instance.GetList(), a => !a.cheeze.haveQuest) + 1));   // one with no offer
         player.Run("press MenuAdventurePick ButtonCallback");
         player.Run("press Tutorial EndTutorial");
         player.Run("press MenuAdventureIng UseSkipAdventure");

@@ -122,6 +122,9 @@ public class FieldTests : PlayerTest
         CallPet(2);
         CallPet(3);
         player.Run("press GameController LineOpen");
+        player.Run("press PopupLineOpen ButtonCallback false");   // No keeps it shut
+        Assert.Equal(1, AreaManager.instance.openHeight);
+        player.Run("press GameController LineOpen");
         player.Run("press PopupLineOpen ButtonCallback true");
         AreaManager areas = AreaManager.instance;
         Assert.Equal(2, areas.openHeight);

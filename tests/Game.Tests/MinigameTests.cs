@@ -82,8 +82,10 @@ public class MinigameTests : PlayerTest
 
         player.Run("key Escape");
         float timer = Game.timer;
+        Vector3 held = fruit.localPosition;
         player.Run("wait 2");
         Assert.Equal(timer, Game.timer);
+        Assert.Equal(held, fruit.localPosition);                                              // the fruit hangs still
         Assert.True(MinigameController.instance.pausePanel.activeSelf);
         player.Run("press Minigame Resume");
         Assert.Contains("readyCountText: 3", player.Run("show"));

@@ -31,6 +31,8 @@ public class ProgressTests : PlayerTest
     {
         Start();
         CallPet(1);
+        var stack = ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.CHZ_STACK);
+        for (int i = 0; i < 20; i++) stack.GetArtifact();   // care lasts 1 / 0.8 times as long
         player.Run("pause");
         double before = Seeds;
         float careLeft = AreaManager.instance.GetArea(0).cheeze.careTick;
@@ -47,7 +49,7 @@ public class ProgressTests : PlayerTest
         string screen = player.Run("show");
         Assert.Contains("tickets 4", screen);             // one after 100 s, one more after 300 s
         Assert.Contains("buttons: careButton", screen);   // the pet needs care now
-        Assert.InRange(Seeds - before, careLeft * 10 - 10, careLeft * 10 + 20);
+        Assert.InRange(Seeds - before, careLeft / 0.8 * 10 - 10, careLeft / 0.8 * 10 + 20);
     }
 
     [Fact]

@@ -61,6 +61,11 @@ public class QuestTests : PlayerTest
         Assert.Null(QuestManager.instance.GetActiveQuest());
         Assert.False(AreaManager.instance.GetArea(quest.areaIndex).cheeze.haveQuest);
         Assert.Equal(3, Gems);
+
+        Pets(4, "20000");                               // a fourth pet, alone in the second row
+        var line = QuestManager.instance.GetQuest((int)QuestManager.TYPE.ADVENTURE_SEND_LINE);
+        Assert.True(line.isPossible(AreaManager.instance.GetArea(0)));
+        Assert.False(line.isPossible(AreaManager.instance.GetArea(3)));   // its row has no two pets to send
     }
 
     [Fact]

@@ -56,6 +56,7 @@ public class UnitTests
         Assert.True(Unit.Parse(2000) >= Unit.Parse(2000));
         Assert.True(Unit.Parse(1999) <= Unit.Parse(2000));
         Assert.False(Unit.Parse(3000) <= Unit.Parse(2000));
+        Assert.True(Unit.Parse(1500) - Unit.Parse(1500) < Unit.one);   // spending it all leaves less than one
     }
 
     [Fact]
