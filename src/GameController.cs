@@ -290,8 +290,7 @@ public class GameController : MonoBehaviour
                 {
                     // Navigation moves half of the remaining distance per step until within about
                     // 0.32 world units (squared distance 0.1), then stops.
-                    Vector3 v = (naviPoint - zoomOrigin);
-                    if (v.sqrMagnitude > 0.1)
+                    if ((naviPoint - zoomOrigin).sqrMagnitude > 0.1)
                         Move((naviPoint - zoomOrigin) * 0.5f, 1f);
                     else
                         isNavi = false;

@@ -644,7 +644,7 @@ public class MenuAdventureResult : MonoBehaviour
     /// </summary>
     void Finish()
     {
-        SA_Singleton<UM_GameServiceManager>.Instance.SubmitScore("AdventureRank", (long)adventure.stage);
+        SA_Singleton<UM_GameServiceManager>.Instance.SubmitScore("AdventureRank", adventure.stage);
 
 
         // These start from the base reward, not from the displayed goal, because the goals also
@@ -672,7 +672,7 @@ public class MenuAdventureResult : MonoBehaviour
                 r_gem += Const.Adventure_Gem_Amount;
             }
         }
-        r_seed *= (double)ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.ADV_REWARD_SEED).effectAmount;
+        r_seed *= ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.ADV_REWARD_SEED).effectAmount;
         SeedManager.instance.RewardGem(r_gem);
         SeedManager.instance.ProductSeed(r_seed);
         AchievementManager.instance.GetAchievement(AchievementManager.TYPE.ADV_SEED).Doing(r_seed);
@@ -740,7 +740,7 @@ public class MenuAdventureResult : MonoBehaviour
         // follows separately.
         gemGoal += r_gem;
         seedGoal += r_seed;
-        r_seed *= (double)ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.ADV_REWARD_SEED).effectAmount;
+        r_seed *= ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.ADV_REWARD_SEED).effectAmount;
         SeedManager.instance.RewardGem(r_gem);
         SeedManager.instance.ProductSeed(r_seed);
         AchievementManager.instance.GetAchievement(AchievementManager.TYPE.ADV_SEED).Doing(r_seed);

@@ -151,7 +151,7 @@ public class QuestManager : MonoBehaviour
                     goal = 0;
                     rewardAmount = 0;
 
-                    int areaLine = (int)(areaIndex / 3);
+                    int areaLine = areaIndex / 3;
                     for(int i = areaLine * 3; i < areaLine * 3 + 3; i++)
                     {
                         Area area2 = AreaManager.instance.GetArea(i);
@@ -416,7 +416,7 @@ public class QuestManager : MonoBehaviour
                 // Needs at least two occupied plots in the candidate plot's row.
                 case QuestManager.TYPE.ADVENTURE_SEND_LINE:     //  모험 한 줄 보내기
                     int cheezeCount = 0;
-                    int areaLine = (int)(area.areaIndex / 3);
+                    int areaLine = area.areaIndex / 3;
                     for (int i = areaLine * 3; i < areaLine * 3 + 3; i++)
                     {
                         Area area2 = AreaManager.instance.GetArea(i);
@@ -536,7 +536,7 @@ public class QuestManager : MonoBehaviour
                     // is how many of those are on an adventure.
                     goal = 0;
                     value = 0;
-                    int areaLine = (int)(areaIndex / 3);
+                    int areaLine = areaIndex / 3;
                     for (int i = areaLine * 3; i < areaLine * 3 + 3; i++)
                     {
                         Area area = AreaManager.instance.GetArea(i);
@@ -634,7 +634,7 @@ public class QuestManager : MonoBehaviour
             // needs AreaManager ready.
             if (!_instance)
             {
-                _instance = (QuestManager)FindObjectOfType<QuestManager>();
+                _instance = FindObjectOfType<QuestManager>();
                 _instance.Init();
             }
             return _instance;
