@@ -469,8 +469,8 @@ public class Cheeze : MonoBehaviour {
 				}
 			}
 
-			BonusManager.Bonus[] list2 = BonusManager.instance.GetList();
-			foreach(var item in list2) {
+			BonusManager.Bonus[] bonusList = BonusManager.instance.GetList();
+			foreach(var item in bonusList) {
 				if(item.status == BonusManager.STATUS.NOTICE && AreaManager.instance.GetArea(item.areaIndex).cheeze.GetInstanceID() == GetInstanceID()) {
 					notify.state.SetAnimation(0, "reward", true);
 				}

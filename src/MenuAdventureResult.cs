@@ -69,7 +69,7 @@ public class MenuAdventureResult : MonoBehaviour
         adBonusButton.interactable = true;
         endText.gameObject.SetActive(false);
 
-        bool zeroReward = true;
+        bool allPicked = true;
         bool rewardRemain = false;
         // rewardItem holds three slots per member. Slot i*3 is the reward the player picked, and
         // i*3+1 and i*3+2 are the chests left unopened. A non-NONE value in slot i*3 means that
@@ -79,10 +79,10 @@ public class MenuAdventureResult : MonoBehaviour
             if (adventure.rewardItem[i * 3] != AdventureManager.REWARD.EMPTY)
                 rewardRemain = true;
             else
-                zeroReward = false;
+                allPicked = false;
         }
 
-        if (zeroReward)
+        if (allPicked)
             Finish();
         if (rewardRemain)
         {
@@ -117,13 +117,13 @@ public class MenuAdventureResult : MonoBehaviour
         int type = ((adventure.stage - 1) / 10) % 9;
         for (int i = 0; i < background.Length; i++)
         {
-            string color = null;
+            string side = null;
             switch (i)
             {
-                case 0: color = "bottom"; break;
-                case 1: color = "top"; break;
+                case 0: side = "bottom"; break;
+                case 1: side = "top"; break;
             }
-            background[i].texture = Resources.Load<Texture>(string.Format("adventure/adven_bg_{0}_{1:D2}", color, type + 1));
+            background[i].texture = Resources.Load<Texture>(string.Format("adventure/adven_bg_{0}_{1:D2}", side, type + 1));
             // The uvRect is copied from the in-progress panel so the scroll offset lines up with
             // the screen the player just left.
             background[i].uvRect = AdventureManager.instance.menuAdventure.ingPanel.background[i].uvRect;
@@ -265,11 +265,11 @@ public class MenuAdventureResult : MonoBehaviour
                     }
                 case 1:
                     {
-                        ArtifactManager.Artifact artifact0 = ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.ADV_REWARD_SEED);
-                        if (artifact0.count > 0)
+                        ArtifactManager.Artifact artifact = ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.ADV_REWARD_SEED);
+                        if (artifact.count > 0)
                         {
                             bonusText[i].gameObject.SetActive(true);
-                            bonusText[i].text = string.Format(LocalizationManager.GetTermTranslation(string.Format("adventure_result_bonus{0}", i)), artifact0.count);
+                            bonusText[i].text = string.Format(LocalizationManager.GetTermTranslation(string.Format("adventure_result_bonus{0}", i)), artifact.count);
                             bonusPanelActive = true;
                         }
                         else

@@ -154,8 +154,8 @@ public class QuestManager : MonoBehaviour
                     int areaLine = areaIndex / 3;
                     for(int i = areaLine * 3; i < areaLine * 3 + 3; i++)
                     {
-                        Area area2 = AreaManager.instance.GetArea(i);
-                        if(!area2.IsEmpty())
+                        Area lineArea = AreaManager.instance.GetArea(i);
+                        if(!lineArea.IsEmpty())
                         {
                             goal++;
                         }
@@ -419,8 +419,8 @@ public class QuestManager : MonoBehaviour
                     int areaLine = area.areaIndex / 3;
                     for (int i = areaLine * 3; i < areaLine * 3 + 3; i++)
                     {
-                        Area area2 = AreaManager.instance.GetArea(i);
-                        if (!area2.IsEmpty())
+                        Area lineArea = AreaManager.instance.GetArea(i);
+                        if (!lineArea.IsEmpty())
                         {
                             cheezeCount++;
                         }
@@ -457,8 +457,8 @@ public class QuestManager : MonoBehaviour
                     // With no saved time the default is one day ago, which already passes the 12
                     // hour check, so first use is allowed.
                     long lastShareTicksField = SecurePlayerPrefs.GetLong(string.Format("quest_{0:D3}_shareField", (int)type), utcTicksField - System.TimeSpan.TicksPerDay);
-                    long termFiled = (utcTicksField - lastShareTicksField) / System.TimeSpan.TicksPerHour;
-                    if (termFiled >= 12)
+                    long termField = (utcTicksField - lastShareTicksField) / System.TimeSpan.TicksPerHour;
+                    if (termField >= 12)
                     {
                         return true;
                     }
@@ -553,10 +553,10 @@ public class QuestManager : MonoBehaviour
 
                     break;
                 case QuestManager.TYPE.CHEEZE_STACK:        // 적립    //////// 제외합니다.
-                    Area area1 = AreaManager.instance.GetArea(areaIndex);
+                    Area questArea = AreaManager.instance.GetArea(areaIndex);
                     // Counts as done once careTick reaches 90% of the stack delay for the
                     // creature's level.
-                    if (area1 != null && area1.cheeze.careTick >= Data.Instance.GetAreaData(area1, area1.cheeze.level).StackDelay * 0.9f)
+                    if (questArea != null && questArea.cheeze.careTick >= Data.Instance.GetAreaData(questArea, questArea.cheeze.level).StackDelay * 0.9f)
                     {
                         value = 1;
                     }
@@ -753,10 +753,10 @@ public class QuestManager : MonoBehaviour
     {
         for (int i = 0; i < questList.Length; i++)
         {
-            Quest quest1 = questList[i];
-            if (quest1.status == STATUS.ACTIVE)
+            Quest quest = questList[i];
+            if (quest.status == STATUS.ACTIVE)
             {
-                return quest1;
+                return quest;
             }
         }
 
