@@ -367,11 +367,11 @@ public class Area : MonoBehaviour
 	{
 		if (value > 0)
 		{
-			return nextData.Product * (double)GetItemBonus() * (double)ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.CHZ_PRODUCT).effectAmount;
+			return nextData.Product * GetItemBonus() * ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.CHZ_PRODUCT).effectAmount;
 		}
 		else
 		{
-			return currentData.Product * (double)GetItemBonus() * (double)ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.CHZ_PRODUCT).effectAmount;
+			return currentData.Product * GetItemBonus() * ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.CHZ_PRODUCT).effectAmount;
 		}
 	}
 

@@ -174,7 +174,7 @@ public class MenuAdventureIng : MonoBehaviour
 
         // This cached value is used only for the attack label. Taps recompute their damage. The
         // 1.5x buff is applied at display time.
-        tapDamage = SeedManager.instance.GetProductAmount(0) * (double)ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.ADV_TAP_ATK).effectAmount;
+        tapDamage = SeedManager.instance.GetProductAmount(0) * ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.ADV_TAP_ATK).effectAmount;
     }
 
     public void ChangeAdventure()
@@ -682,7 +682,7 @@ public class MenuAdventureIng : MonoBehaviour
         // This local shadows the field. Damage is recomputed per tap, so it always uses current
         // production and artifact values.
         Unit tapDamage = SeedManager.instance.GetProductAmount(0);
-        tapDamage *= (double)ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.ADV_TAP_ATK).effectAmount;
+        tapDamage *= ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.ADV_TAP_ATK).effectAmount;
         if (adventure.buff[1].effectTick > 0f) {
             tapDamage *= 1.5;
         }
