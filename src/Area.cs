@@ -473,12 +473,12 @@ public class Area : MonoBehaviour
 			if (roll <= seed)
 			{
 				// Seed amounts split 60/30/10 for 1, 2 and 3.
-				int seedCount = Random.Range(0, 10);
-				if (seedCount < 6)
+				int seedRoll = Random.Range(0, 10);
+				if (seedRoll < 6)
 				{
 					return AdventureManager.REWARD.SEED_1;
 				}
-				else if (seedCount < 9)
+				else if (seedRoll < 9)
 				{
 					return AdventureManager.REWARD.SEED_2;
 				}
@@ -491,16 +491,16 @@ public class Area : MonoBehaviour
 			{
 				// Item slots split floor 40, house 20, nametag 30, deco 10. If the picked unique
 				// item is already owned, the pass falls through and rolls again.
-				int itemCount = Random.Range(0, 10);
-				if (itemCount < 4)
+				int itemRoll = Random.Range(0, 10);
+				if (itemRoll < 4)
 				{
 					if (!ItemManager.instance.HasItem(chzIndex, "floor", 1)) return AdventureManager.REWARD.ITEM_FLOOR;
 				}
-				else if (itemCount < 6)
+				else if (itemRoll < 6)
 				{
 					if (!ItemManager.instance.HasItem(chzIndex, "house", 1)) return AdventureManager.REWARD.ITEM_HOUSE;
 				}
-				else if (itemCount < 9)
+				else if (itemRoll < 9)
 				{
 					if (!ItemManager.instance.HasItem(chzIndex, "nametag", 1)) return AdventureManager.REWARD.ITEM_NAMETAG;
 				}

@@ -181,12 +181,12 @@ public class MenuAdventureIng : MonoBehaviour
     {
         // Each block of 10 stages shares one scene, and the scenes cycle every 9 blocks. For
         // example, stage 25 gives (24 / 10) % 9 = 2. The obstacle set cycles every 3 scenes.
-        int temp = ((adventure.stage - 1) / 10) % 9;
+        int sceneIdx = ((adventure.stage - 1) / 10) % 9;
         // Returns early when the scene index is unchanged, so the textures and skeleton are not
         // reloaded every frame. Update calls this each frame while moving on the first stage of a
         // block.
-        if (adventureIdx == temp) return;
-        adventureIdx = temp;
+        if (adventureIdx == sceneIdx) return;
+        adventureIdx = sceneIdx;
 
         for (int i = 0; i < background.Length; ++i) {
             string type = null;
@@ -451,21 +451,20 @@ public class MenuAdventureIng : MonoBehaviour
                     }
                     helperBattle += Time.deltaTime;
 
-                    // This local shadows the helperTime field. Each whole second of helperBattle
-                    // is one attack cycle.
-                    float helperTime = helperBattle - helperAttack;
-                    if (helperTime > 0.167f && helperTime < 0.467f) {
+                    // Each whole second of helperBattle is one attack cycle.
+                    float attackTime = helperBattle - helperAttack;
+                    if (attackTime > 0.167f && attackTime < 0.467f) {
                         chzSeed[3].gameObject.SetActive(true);
-                        chzSeed[3].rectTransform.anchoredPosition = new Vector2(chzSeed[3].transform.localPosition.x, -300f - (helperTime - 0.167f) * 500f);
+                        chzSeed[3].rectTransform.anchoredPosition = new Vector2(chzSeed[3].transform.localPosition.x, -300f - (attackTime - 0.167f) * 500f);
                     }
                     else if (chzSeed[3].isActiveAndEnabled) {
                         chzSeed[3].gameObject.SetActive(false);
                     }
                 
-                    if (helperTime >= 0 && helperTime <= 0.467f) {
+                    if (attackTime >= 0 && attackTime <= 0.467f) {
                         if (!helperSpine.AnimationState.GetCurrent(0).Animation.Name.Equals("attack")) {
                             helperSpine.AnimationState.SetAnimation(0, "attack", true);
-                            helperSpine.AnimationState.Update(helperTime);
+                            helperSpine.AnimationState.Update(attackTime);
                         }
                     }
                     else {
@@ -485,12 +484,12 @@ public class MenuAdventureIng : MonoBehaviour
 
             // This is the time elapsed in the adventure. A helper event fires when elapsed time
             // passes helperEvent.
-            float temp = Const.Adventure_Time - (float)adventure.GetCheezeHp();
-            if (temp - adventure.helperEvent > 0)
+            float elapsed = Const.Adventure_Time - (float)adventure.GetCheezeHp();
+            if (elapsed - adventure.helperEvent > 0)
             {
                 // The horn is offered only if the event is reached within 1 s. A later pass, such
                 // as after a skip, just reschedules it.
-                if (temp - adventure.helperEvent < 1)
+                if (elapsed - adventure.helperEvent < 1)
                 {
                     Area[] areaList = AreaManager.instance.GetList();
                     // The search starts at a random open area and wraps around all areas. It takes
@@ -524,7 +523,7 @@ public class MenuAdventureIng : MonoBehaviour
 
                 // Before 25 s, the next event is set to somewhere between 26 and 50 s. After that,
                 // it is set to 60.
-                if (temp < 25)
+                if (elapsed < 25)
                 {
                     adventure.helperEvent = Random.Range(25, 50) + 1;
                 }
@@ -536,14 +535,14 @@ public class MenuAdventureIng : MonoBehaviour
 
             if (helpIcon.interactable)
             {
-                Vector3 temp3 = helpIcon.image.rectTransform.anchoredPosition3D;
+                Vector3 hornPos = helpIcon.image.rectTransform.anchoredPosition3D;
                 // Moves the horn at 600 units per second against the sign stored in z, across to
                 // the opposite side.
-                helpIcon.image.rectTransform.anchoredPosition -= new Vector2(temp3.z * 600f * Time.deltaTime, 0f);
+                helpIcon.image.rectTransform.anchoredPosition -= new Vector2(hornPos.z * 600f * Time.deltaTime, 0f);
 
                 // Once the horn has crossed to the far side, it can no longer be tapped.
-                if (temp3.z > 0 && temp3.x < -400
-                || temp3.z < 0 && temp3.x > 400)
+                if (hornPos.z > 0 && hornPos.x < -400
+                || hornPos.z < 0 && hornPos.x > 400)
                 {
                     helpIcon.interactable = false;
                 }
@@ -551,12 +550,12 @@ public class MenuAdventureIng : MonoBehaviour
 
             if (helperSpine.isActiveAndEnabled)
             {
-                Vector3 temp3 = helperSpine.transform.localPosition;
+                Vector3 helperPos = helperSpine.transform.localPosition;
                 // Life of the helper: it walks in at 320 units per second to x = -230, stays until
                 // helperTime runs out, then walks back to -550 and is hidden.
                 if (helperTime > 0f)
                 {
-                    if (temp3.x < -230f) {
+                    if (helperPos.x < -230f) {
                         helperSpine.transform.localPosition += new Vector3(320f * Time.deltaTime, 0);
                     }
                     else {
@@ -571,7 +570,7 @@ public class MenuAdventureIng : MonoBehaviour
                         chzSeed[3].gameObject.SetActive(false);
                         helperSpine.AnimationState.SetAnimation(0, "walk_l", true);
                     }
-                    else if (temp3.x > -550f) {
+                    else if (helperPos.x > -550f) {
                         helperSpine.transform.localPosition -= new Vector3(320f * Time.deltaTime, 0);
                     }
                     else {
