@@ -301,7 +301,7 @@ public class AdventureManager : MonoBehaviour {
 				
 				case STATE.END:
 				{
-					TapjoyUnity.Tapjoy.TrackEvent("adv", "adv_success", (long)stage);
+					TapjoyUnity.Tapjoy.TrackEvent("adv", "adv_success", stage);
 					for (int i = 0; i < areaList.Count; i++)
 					{
 						areaList[i].cheeze.SetAnimation();

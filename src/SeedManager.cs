@@ -138,8 +138,7 @@ public class SeedManager : MonoBehaviour {
                 // Example with a 300 s charge: 100 s left on the timer and dt 750 gives 650
                 // elapsed, 2 + 1 = 3 tickets, and 300 - 50 = 250 s left.
                 float elapsedTime = dt - ticketTimer;
-                int temp = Mathf.FloorToInt(elapsedTime / Const.Ticket_Charge_Timer);
-                int amount = temp + 1;
+                int amount = Mathf.FloorToInt(elapsedTime / Const.Ticket_Charge_Timer) + 1;
                 ticketTimer = Const.Ticket_Charge_Timer - (elapsedTime % Const.Ticket_Charge_Timer);
 
                 ticketAmount += amount;
@@ -157,8 +156,7 @@ public class SeedManager : MonoBehaviour {
         if(!isAuto) {
             if(delay < Const.Touch_Delay) return;
             else {
-                var basket = Basket.instance;
-                basket.BasketAnimate();
+                Basket.instance.BasketAnimate();
 
                 delay = 0.0f;
 
@@ -296,9 +294,9 @@ public class SeedManager : MonoBehaviour {
 
 	public Unit GetProductAmount(int value = 0) {
         if(value > 0) {
-            return nextData.Product * ((double)ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.TAP_PRODUCT).effectAmount);
+            return nextData.Product * ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.TAP_PRODUCT).effectAmount;
         }
-        return currentData.Product * ((double)ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.TAP_PRODUCT).effectAmount);
+        return currentData.Product * ArtifactManager.instance.GetArtifact(ArtifactManager.TYPE.TAP_PRODUCT).effectAmount;
 	}
 
     public Sprite GetSeedImage(Cheeze chz = null) {
