@@ -76,7 +76,7 @@ public class SeedManager : MonoBehaviour {
         clickerLv = 1;
         adCount = 0;
         coinAmount = 0;
-        ticketAmount = 5;
+        ticketAmount = Const.Ticket_Max;
         ticketTimer = Const.Ticket_Charge_Timer;
     }
 
