@@ -79,8 +79,8 @@ public class AdventureManager : MonoBehaviour {
 				{
 					// Area i strikes 0.3*i seconds after area 0, then once per second of
 					// battleTime; e.g. area 1 hits when battleTime passes 0.767, then 1.767.
-					float temp = adventure.battleTime - (0.3f * i) - adventure.chzAttack[i];
-					if (temp > 0.467f)//chze attack
+					float attackTime = adventure.battleTime - (0.3f * i) - adventure.chzAttack[i];
+					if (attackTime > 0.467f)//chze attack
 					{
 						if (isSkip == false)
 						{
@@ -169,10 +169,10 @@ public class AdventureManager : MonoBehaviour {
 	{
 		if(SecurePlayerPrefs.HasKey("adventure"))
 		{
-			string temp = SecurePlayerPrefs.GetString("adventure", null);
-			if(string.IsNullOrEmpty(temp) == false)
+			string data = SecurePlayerPrefs.GetString("adventure", null);
+			if(string.IsNullOrEmpty(data) == false)
 			{
-				adventure.ParseData(temp);
+				adventure.ParseData(data);
 
 				// A finished run gets its area animations reapplied; each failure is logged so the
 				// other areas are still handled.
@@ -399,15 +399,15 @@ public class AdventureManager : MonoBehaviour {
 			// An empty area section leaves the list empty.
 			if (split[1].Length > 0)
 			{
-				string[] split1 = split[1].Split('#');
-				for (int i = 0; i < split1.Length; i++)
+				string[] areaEntries = split[1].Split('#');
+				for (int i = 0; i < areaEntries.Length; i++)
 				{
-					string[] split2 = split1[i].Split('!');
-					areaList.Add(AreaManager.instance.GetArea(int.Parse(split2[0])));
-					chzAttack[i] = int.Parse(split2[1]);
-					rewardItem[i * 3] = (AdventureManager.REWARD)(int.Parse(split2[2]));
-					rewardItem[i * 3 + 1] = (AdventureManager.REWARD)(int.Parse(split2[3]));
-					rewardItem[i * 3 + 2] = (AdventureManager.REWARD)(int.Parse(split2[4]));
+					string[] areaFields = areaEntries[i].Split('!');
+					areaList.Add(AreaManager.instance.GetArea(int.Parse(areaFields[0])));
+					chzAttack[i] = int.Parse(areaFields[1]);
+					rewardItem[i * 3] = (AdventureManager.REWARD)(int.Parse(areaFields[2]));
+					rewardItem[i * 3 + 1] = (AdventureManager.REWARD)(int.Parse(areaFields[3]));
+					rewardItem[i * 3 + 2] = (AdventureManager.REWARD)(int.Parse(areaFields[4]));
 				}
 			}
 			chzProduct = Unit.Parse(split[2]);
@@ -421,12 +421,12 @@ public class AdventureManager : MonoBehaviour {
 			idleTick = float.Parse(split[9]);
 			battleTime = float.Parse(split[10]);
 			helperEvent = int.Parse(split[11]);
-			string[] split3 = split[12].Split('#');
-			for (int i = 0; i < split3.Length; i++)
+			string[] buffEntries = split[12].Split('#');
+			for (int i = 0; i < buffEntries.Length; i++)
 			{
-				string[] split4 = split3[i].Split('!');
-				buff[i].count = int.Parse(split4[0]);
-				buff[i].effectTick = float.Parse(split4[1]);
+				string[] buffFields = buffEntries[i].Split('!');
+				buff[i].count = int.Parse(buffFields[0]);
+				buff[i].effectTick = float.Parse(buffFields[1]);
 			}
 			// enemyData is not saved; it is rebuilt from stage.
 			enemyData = Data.Instance.GetAdventureEnemyData(stage);

@@ -462,8 +462,8 @@ public class AreaManager : MonoBehaviour {
 	/// schedules a local notice for the longest one.
 	/// </summary>
 	public void SetNotification () {
-		float minus = 0f;
-		float plus = float.MaxValue;
+		float maxTick = 0f;
+		float minTick = float.MaxValue;
 		
 		Area minArea = null;
 		Area maxArea = null;
@@ -472,12 +472,12 @@ public class AreaManager : MonoBehaviour {
 			if (areaList[i].IsEmpty() || areaList[i].cheeze.careTick <= 0) {
 				continue;
 			}
-			if ((notiType & 0x01) == 0x01 && plus > areaList[i].cheeze.careTick) {
-				plus = areaList[i].cheeze.careTick;
+			if ((notiType & 0x01) == 0x01 && minTick > areaList[i].cheeze.careTick) {
+				minTick = areaList[i].cheeze.careTick;
 				minArea = areaList[i];
 			}
-			if ((notiType & 0x02) == 0x02 && minus < areaList[i].cheeze.careTick) {
-				minus = areaList[i].cheeze.careTick;
+			if ((notiType & 0x02) == 0x02 && maxTick < areaList[i].cheeze.careTick) {
+				maxTick = areaList[i].cheeze.careTick;
 				maxArea = areaList[i];
 			}
 		}

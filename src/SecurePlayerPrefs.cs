@@ -119,8 +119,8 @@ public class SecurePlayerPrefs
 
             rm.Padding = PaddingMode.PKCS7;
 
-            using (var temp = rm.CreateEncryptor())
-                return temp.TransformFinalBlock(bytesToBeEncrypted, 0, bytesToBeEncrypted.Length);
+            using (var encryptor = rm.CreateEncryptor())
+                return encryptor.TransformFinalBlock(bytesToBeEncrypted, 0, bytesToBeEncrypted.Length);
         }
     }
 
@@ -151,9 +151,9 @@ public class SecurePlayerPrefs
 
 
 
-            using (var temp = rm.CreateDecryptor())
+            using (var decryptor = rm.CreateDecryptor())
 
-                return temp.TransformFinalBlock(bytesToBeDecrypted, 0, bytesToBeDecrypted.Length);
+                return decryptor.TransformFinalBlock(bytesToBeDecrypted, 0, bytesToBeDecrypted.Length);
         }
     }
 

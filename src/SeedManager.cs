@@ -60,11 +60,11 @@ public class SeedManager : MonoBehaviour {
             // Loop index is not used in the path, so the same folder is loaded twice; the
             // ContainsKey check keeps the second pass from throwing on duplicates.
             for(int i = 1; i <= 2; i++) {
-                var temp = Resources.LoadAll<Sprite>(string.Format("layout/obj_clicker", i));
-                for(int j = 0; j < temp.Length; j++) {
-                    if(temp[j].name.Contains("seed_")) {
-                        if(!seedImage.ContainsKey(temp[j].name)) {
-                            seedImage.Add(temp[j].name, temp[j]);
+                var sprites = Resources.LoadAll<Sprite>(string.Format("layout/obj_clicker", i));
+                for(int j = 0; j < sprites.Length; j++) {
+                    if(sprites[j].name.Contains("seed_")) {
+                        if(!seedImage.ContainsKey(sprites[j].name)) {
+                            seedImage.Add(sprites[j].name, sprites[j]);
                         }
                     }
                 }
