@@ -47,7 +47,7 @@ public class CostumePanel : MonoBehaviour {
 		// at least 5.
 		for(int i = 0; i < 5; i++)
 		{
-			GameObject go = (GameObject)GameObject.Instantiate (Resources.Load("CostumeItem")) as GameObject;
+			GameObject go = (GameObject)GameObject.Instantiate (Resources.Load("CostumeItem"));
 			RectTransform rt = go.GetComponent<RectTransform> ();
 			rt.SetParent (costumePanel, false);
 			costumeList.Add (go.GetComponent<CostumeItem> ());
@@ -71,7 +71,7 @@ public class CostumePanel : MonoBehaviour {
 		// current area instead of the shared table.
 		for(int i = 0; i < 4; i++)
 		{
-			GameObject go = (GameObject)GameObject.Instantiate (Resources.Load("CostumeItem")) as GameObject;
+			GameObject go = (GameObject)GameObject.Instantiate (Resources.Load("CostumeItem"));
 			RectTransform rt = go.GetComponent<RectTransform> ();
 			rt.SetParent (nametagPanel, false);
 			nametagList.Add (go.GetComponent<CostumeItem> ());
@@ -83,7 +83,7 @@ public class CostumePanel : MonoBehaviour {
 		floorList = new List<CostumeItem> ();
 		for(int i = 0; i < 4; i++)
 		{
-			GameObject go = (GameObject)GameObject.Instantiate (Resources.Load("CostumeItem")) as GameObject;
+			GameObject go = (GameObject)GameObject.Instantiate (Resources.Load("CostumeItem"));
 			RectTransform rt = go.GetComponent<RectTransform> ();
 			rt.SetParent (floorPanel, false);
 			floorList.Add (go.GetComponent<CostumeItem> ());
@@ -95,7 +95,7 @@ public class CostumePanel : MonoBehaviour {
 		decoList = new List<CostumeItem> ();
 		for(int i = 0; i < 4; i++)
 		{
-			GameObject go = (GameObject)GameObject.Instantiate (Resources.Load("CostumeItem")) as GameObject;
+			GameObject go = (GameObject)GameObject.Instantiate (Resources.Load("CostumeItem"));
 			RectTransform rt = go.GetComponent<RectTransform> ();
 			rt.SetParent (decoPanel, false);
 			decoList.Add (go.GetComponent<CostumeItem> ());
@@ -107,7 +107,7 @@ public class CostumePanel : MonoBehaviour {
 		houseList = new List<CostumeItem> ();
 		for(int i = 0; i < 4; i++)
 		{
-			GameObject go = (GameObject)GameObject.Instantiate (Resources.Load("CostumeItem")) as GameObject;
+			GameObject go = (GameObject)GameObject.Instantiate (Resources.Load("CostumeItem"));
 			RectTransform rt = go.GetComponent<RectTransform> ();
 			rt.SetParent (housePanel, false);
 			houseList.Add (go.GetComponent<CostumeItem> ());

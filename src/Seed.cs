@@ -145,7 +145,7 @@ public class Seed : MonoBehaviour {
 		textGroup.alpha = 1;
 		text.color = textColor - (new Color(100, 44, -43, 0) / 255 * textGroup.alpha);
 
-		imgTrans.eulerAngles = new Vector3(0, 0, (int)Random.Range(0, 360));
+		imgTrans.eulerAngles = new Vector3(0, 0, Random.Range(0, 360));
 		float s = Random.Range(0.6f, 0.7f);
 		imgTrans.localScale = new Vector2(s, s);
 
@@ -171,7 +171,7 @@ public class Seed : MonoBehaviour {
 		pdAmount = Unit.zero;
 		textGroup.alpha = 0;
 
-		imgTrans.eulerAngles = new Vector3(0, 0, (int)Random.Range(0, 360));
+		imgTrans.eulerAngles = new Vector3(0, 0, Random.Range(0, 360));
 		imgTrans.localScale = Vector3.one;
 
 		begin = new Vector2(Random.Range(4.8f, 5f) * 100, 200);

@@ -246,7 +246,7 @@ public struct Unit {
 	
 	public static Unit operator/(Unit a, int b)
 	{
-		a.value = a.value / (double)b;
+		a.value = a.value / b;
 		return a.Validate();
 	}
 	
