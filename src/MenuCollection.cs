@@ -46,13 +46,13 @@ public class MenuCollection : MonoBehaviour
     {
       int col = i % 4;
       int row = i / 4;
-      GameObject obj = Instantiate(Resources.Load("MenuCollectionChz")) as GameObject;
-      RectTransform rt = obj.GetComponent<RectTransform>();
+      GameObject itemObject = Instantiate(Resources.Load("MenuCollectionChz")) as GameObject;
+      RectTransform rt = itemObject.GetComponent<RectTransform>();
       rt.SetParent(chzContentPanel, false);
       // Four columns; each cell steps by its own size plus a 15 unit gap, starting 10 units in
       // from the top left.
       rt.anchoredPosition = new Vector2(10f + col * (rt.sizeDelta.x+15f), -10f - row * (rt.sizeDelta.y+15f));
-      chzItems[i] = obj.GetComponent<MenuCollectionChz>();
+      chzItems[i] = itemObject.GetComponent<MenuCollectionChz>();
       chzItems[i].SetCheeze(CheezeManager.instance.GetCheeze(i));
     }
 
@@ -63,11 +63,11 @@ public class MenuCollection : MonoBehaviour
     artifactItems = new MenuCollectionArtifact[arts.Length];
     for (int i = 0; i < artifactItems.Length; i++)
     {
-      GameObject obj = Instantiate(Resources.Load("MenuCollectionArtifact")) as GameObject;
-      RectTransform rt = obj.GetComponent<RectTransform>();
+      GameObject itemObject = Instantiate(Resources.Load("MenuCollectionArtifact")) as GameObject;
+      RectTransform rt = itemObject.GetComponent<RectTransform>();
       rt.SetParent(artifactContentPanel, false);
       rt.anchoredPosition = new Vector2(0f, -15f - i * (rt.sizeDelta.y + 15f));
-      artifactItems[i] = obj.GetComponent<MenuCollectionArtifact>();
+      artifactItems[i] = itemObject.GetComponent<MenuCollectionArtifact>();
       artifactItems[i].SetArtifact(arts[i]);
       artifactContentPanel.sizeDelta += new Vector2(0f, rt.sizeDelta.y + 15f);
     }
@@ -100,15 +100,15 @@ public class MenuCollection : MonoBehaviour
 
   private void Update()
   {
-    bool badgeActive = false;
-    bool badgeActive2 = false;
+    bool chzBadgeActive = false;
+    bool artifactBadgeActive = false;
 
     Area[] area = AreaManager.instance.GetList();
     for (int i = 0; i < area.Length; i++)
     {
       // Areas are filled from the front, so the first empty one ends the scan.
       if (area[i].IsEmpty()) break;
-      if (area[i].cheeze.badgeBook) badgeActive = true;
+      if (area[i].cheeze.badgeBook) chzBadgeActive = true;
     }
 
     ArtifactManager.Artifact[] artifacts = ArtifactManager.instance.GetList();
@@ -118,11 +118,11 @@ public class MenuCollection : MonoBehaviour
     {
       artifactItems[i].SetArtifact(artifacts[i]);
       
-      if (artifacts[i].badge) badgeActive2 = true;
+      if (artifacts[i].badge) artifactBadgeActive = true;
     }
 
-    badgeChz.SetActive(badgeActive);
-    badgeArtifact.SetActive(badgeActive2);
+    badgeChz.SetActive(chzBadgeActive);
+    badgeArtifact.SetActive(artifactBadgeActive);
 
     if (detailPanel.activeSelf)
     {

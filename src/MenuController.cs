@@ -42,34 +42,34 @@ public class MenuController : MonoBehaviour
 
   public void Tick()
   {
-    bool badgeActive = false;
-    bool badgeActive2 = false;
-    bool badgeActive3 = false;
+    bool lvUpBadgeActive = false;
+    bool bookBadgeActive = false;
+    bool achievementBadgeActive = false;
 
     Area[] area = AreaManager.instance.GetList();
     for (int i = 0; i < area.Length; i++)
     {
       if (area[i].IsEmpty()) break;
-      if (area[i].cheeze.badgeLvUp) badgeActive = true;
-      if (area[i].cheeze.badgeBook) badgeActive2 = true;
+      if (area[i].cheeze.badgeLvUp) lvUpBadgeActive = true;
+      if (area[i].cheeze.badgeBook) bookBadgeActive = true;
     }
 
     AchievementManager.Achievement[] achievements = AchievementManager.instance.GetList();
     for (int i = 0; i < achievements.Length; i++)
     {
-      if (achievements[i].badge) badgeActive3 = true;
+      if (achievements[i].badge) achievementBadgeActive = true;
     }
 
     ArtifactManager.Artifact[] artifacts = ArtifactManager.instance.GetList();
     for (int i = 0; i < artifacts.Length; i++)
     {
-      if (artifacts[i].badge) badgeActive2 = true;
+      if (artifacts[i].badge) bookBadgeActive = true;
     }
 
-    badgeLvUp.SetActive(badgeActive);
+    badgeLvUp.SetActive(lvUpBadgeActive);
     badgeAdventure.SetActive(AdventureManager.instance.GetAdventure().state == AdventureManager.Adventure.STATE.END);
-    badgeBook.SetActive(badgeActive2);
-    badgeAchievement.SetActive(badgeActive3);
+    badgeBook.SetActive(bookBadgeActive);
+    badgeAchievement.SetActive(achievementBadgeActive);
     // Fold badge summarizes level up, adventure and book badges only while the bar is hidden;
     // achievements are not included.
     badgeFold.SetActive(isFold && (badgeLvUp.activeSelf || badgeAdventure.activeSelf || badgeBook.activeSelf));

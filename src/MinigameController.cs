@@ -54,11 +54,11 @@ public class MinigameController : MonoBehaviour
         minigamePanel.SetActive(true);
 
         // Loads the prefab by two-digit index, e.g. idx 3 loads "minigame/Minigame_03".
-        GameObject gameObject = (GameObject)Instantiate(Resources.Load(string.Format("minigame/Minigame_{0:D2}", idx)));
-        gameObject.transform.SetParent(minigamePanel.transform, false);
-        gameObject.transform.localScale = Vector3.one;
+        GameObject minigameObject = (GameObject)Instantiate(Resources.Load(string.Format("minigame/Minigame_{0:D2}", idx)));
+        minigameObject.transform.SetParent(minigamePanel.transform, false);
+        minigameObject.transform.localScale = Vector3.one;
 
-        minigame = gameObject.GetComponent<MinigameCommon>();
+        minigame = minigameObject.GetComponent<MinigameCommon>();
 
         ResetLevel();
 

@@ -117,8 +117,8 @@ public class Seed : MonoBehaviour {
 		}
 	}
 
-	public void SetParent(Transform pT, bool wP) {
-		localTrans.SetParent(pT, wP);
+	public void SetParent(Transform parent, bool worldPositionStays) {
+		localTrans.SetParent(parent, worldPositionStays);
 	}
 
 	/// <summary>
