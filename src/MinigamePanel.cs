@@ -25,7 +25,7 @@ public class MinigamePanel : MonoBehaviour
         }
 
         // While below five tickets the recharge timer is shown; at five or more the line is empty.
-        if (SeedManager.instance.GetTicketAmount() < 5)
+        if (SeedManager.instance.GetTicketAmount() < Const.Ticket_Max)
         {
             subText.text = string.Format(I2.Loc.ScriptLocalization.Get("pub_minigame_sub_empty"), SeedManager.instance.GetTicketTimer());
         }

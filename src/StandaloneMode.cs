@@ -7,8 +7,7 @@ public class StandaloneMode : MonoBehaviour {
         // and mouse input.
         if (!Application.isMobilePlatform)
         {
-            UnityEngine.EventSystems.StandaloneInputModule sim = GetComponent<UnityEngine.EventSystems.StandaloneInputModule>();
-            sim.enabled = true;
+            GetComponent<UnityEngine.EventSystems.StandaloneInputModule>().enabled = true;
         }
     }
 }
