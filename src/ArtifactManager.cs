@@ -114,12 +114,12 @@ public class ArtifactManager : MonoBehaviour {
 		}
 		
 		public void ParseData (string data) {
-			// The format is "count@badge". Text without '@' makes d[1] go out of range, and a
+			// The format is "count@badge". Text without '@' makes parts[1] go out of range, and a
 			// failed parse leaves 0 or false.
-			string[] d = data.Split(new char[] { '@' });
+			string[] parts = data.Split(new char[] { '@' });
 
-			int.TryParse(d[0], out count);
-			bool.TryParse(d[1], out badge);
+			int.TryParse(parts[0], out count);
+			bool.TryParse(parts[1], out badge);
 		}
 
 		public string StringData () {

@@ -22,14 +22,14 @@ public class CheezeManager : MonoBehaviour
 		cheezeList = new Cheeze[Const.Chz_Count];
 		for (int i = 0; i < cheezeList.Length; i++) {
 			// Each pet is placed at x = index, y = -2 until an area reparents it.
-			GameObject obj = (GameObject)Instantiate(Resources.Load("Cheeze"), new Vector3(i, -2), Quaternion.identity);
-			obj.name = string.Format("chz_{0:D3}", i + 1);
-			obj.transform.SetParent (transform, false);
-			cheezeList [i] = obj.GetComponent<Cheeze> ();
-			Spine.Unity.SkeletonAnimation skeleton = obj.GetComponent<Spine.Unity.SkeletonAnimation> (); 
+			GameObject cheezeObject = (GameObject)Instantiate(Resources.Load("Cheeze"), new Vector3(i, -2), Quaternion.identity);
+			cheezeObject.name = string.Format("chz_{0:D3}", i + 1);
+			cheezeObject.transform.SetParent (transform, false);
+			cheezeList [i] = cheezeObject.GetComponent<Cheeze> ();
+			Spine.Unity.SkeletonAnimation skeleton = cheezeObject.GetComponent<Spine.Unity.SkeletonAnimation> (); 
 			// Skeleton data is loaded from a Resources folder named after the pet, e.g.
 			// chz_001/chz_001_SkeletonData.
-			skeleton.skeletonDataAsset = Resources.Load<Spine.Unity.SkeletonDataAsset> (string.Format ("{0}/{0}_SkeletonData", obj.name));
+			skeleton.skeletonDataAsset = Resources.Load<Spine.Unity.SkeletonDataAsset> (string.Format ("{0}/{0}_SkeletonData", cheezeObject.name));
 			skeleton.Initialize (true);
 		}
 	}
@@ -66,13 +66,13 @@ public class CheezeManager : MonoBehaviour
 	public void LoadData() {
 		
 		if(SecurePlayerPrefs.HasKey("cheeze_array")) {
-			string[] arr = SecurePlayerPrefs.GetStringArray("cheeze_array", null);
-			if(arr != null && arr.Length > 0) {
+			string[] data = SecurePlayerPrefs.GetStringArray("cheeze_array", null);
+			if(data != null && data.Length > 0) {
 				// Indexes into cheezeList without a length check, so a saved array longer than
 				// Const.Chz_Count throws. Empty entries keep their reset state.
-				for(int i = 0;i < arr.Length;++i) {
-					if(!string.IsNullOrEmpty(arr[i])) {
-						cheezeList[i].ParseData(arr[i]);
+				for(int i = 0;i < data.Length;++i) {
+					if(!string.IsNullOrEmpty(data[i])) {
+						cheezeList[i].ParseData(data[i]);
 						// Loaded pets are returned to the manager and its row layout before areas
 						// claim them again.
 						cheezeList[i].localTransform.SetParent(transform);

@@ -100,19 +100,19 @@ public class MenuAdventurePick : MonoBehaviour
         
         Unit chzAmount = Unit.zero;
 
-        int pickedArea = 0;
+        int pickCount = 0;
 
         for(int i = 0; i < areaList.Length; i++)
         {
             if(areaList[i].advPick.activeSelf)
             {
-                pickedArea++;
+                pickCount++;
             }
         }
 
         // At three picks a tap can only unpick, so at most three areas are ever marked and chzIcon
         // is never indexed past 2.
-        if(pickedArea < 3)
+        if(pickCount < 3)
         {
             _area.advPick.SetActive(!_area.advPick.activeSelf);
         }
@@ -126,24 +126,24 @@ public class MenuAdventurePick : MonoBehaviour
 
         // Recount after the toggle so icons fill slots from 0 in area order, with no gaps left by
         // an unpick.
-        pickedArea = 0;
+        pickCount = 0;
 
         for(int i = 0; i < areaList.Length; i++)
         {
             if(areaList[i].advPick.activeSelf)
             {
-                this.chzIcon[pickedArea].transform.parent.parent.gameObject.SetActive(true);
-                this.chzIcon[pickedArea].sprite = areaList[i].cheeze.GetIconImage();
+                this.chzIcon[pickCount].transform.parent.parent.gameObject.SetActive(true);
+                this.chzIcon[pickCount].sprite = areaList[i].cheeze.GetIconImage();
 
                 chzAmount += areaList[i].GetProductAmount(0);
 
-                pickedArea++;
+                pickCount++;
             }
         }
 
         // Hide the slots left over when the pick count drops, e.g. going from 3 picks to 2 hides
         // slot 2.
-        for(int i = pickedArea; i < 3; i++)
+        for(int i = pickCount; i < 3; i++)
         {
             this.chzIcon[i].transform.parent.parent.gameObject.SetActive(false);
         }

@@ -23,12 +23,12 @@ public class MenuUpgrade : MonoBehaviour
     cheezePanels = new MenuUpgradePanel[CheezeManager.instance.GetList().Length];
     for (int i = 0; i < cheezePanels.Length; i++)
     {
-      GameObject obj = Instantiate(Resources.Load("MenuUpgradePanel")) as GameObject;
-      RectTransform rt = obj.GetComponent<RectTransform>();
+      GameObject panelObject = Instantiate(Resources.Load("MenuUpgradePanel")) as GameObject;
+      RectTransform rt = panelObject.GetComponent<RectTransform>();
       rt.SetParent(contentPanel, false);
       // Panels start below a 365 unit header and step 175 units apart.
       rt.localPosition = new Vector3(0f, -365 - i * 175);
-      cheezePanels[i] = obj.GetComponent<MenuUpgradePanel>();
+      cheezePanels[i] = panelObject.GetComponent<MenuUpgradePanel>();
     }
 
     adCount = 0;

@@ -8,16 +8,16 @@ public class PetModeCare : MonoBehaviour
     public Button[] careButtons;
     public GameObject[] carePointer;
     public Animator toggleAnimator;
-    private int count;
+    private int missCount;
     
     /// <summary>
-    /// count tracks wrong guesses made since the panel opened. It stops the generic hint from
+    /// missCount tracks wrong guesses made since the panel opened. It stops the generic hint from
     /// overwriting the wrong-guess message.
     /// </summary>
     private void OnEnable()
     {
         toggleAnimator.SetBool("isSelected", true);
-        count = 0;
+        missCount = 0;
     }
 
     private void OnDisable()
@@ -74,7 +74,7 @@ public class PetModeCare : MonoBehaviour
         {
             descText.text = string.Format(LocalizationManager.GetTermTranslation("pet_care_adventure"), UIController.instance.focusArea.cheeze.GetName());
         }
-        else if (count == 0)
+        else if (missCount == 0)
         {
             descText.text = string.Format(LocalizationManager.GetTermTranslation("pet_care_needCondition"), UIController.instance.focusArea.cheeze.GetName());
         }
@@ -122,7 +122,7 @@ public class PetModeCare : MonoBehaviour
             string conditionString = ScriptLocalization.Get(string.Format("pet_care_{0}", condition));
             descText.text = string.Format(LocalizationManager.GetTermTranslation("pet_care_wrongcondition"), 
                 UIController.instance.focusArea.cheeze.GetName(), conditionString);
-            count++;
+            missCount++;
         }
     }
 }

@@ -47,9 +47,9 @@ public class PetModeLvUp : MonoBehaviour
     /// </summary>
     public void LevelUpButton()
     {
-        var value = UIController.instance.focusArea.LevelUpCost();
+        var cost = UIController.instance.focusArea.LevelUpCost();
         
-        if (!SeedManager.instance.ConsumeSeed(value))
+        if (!SeedManager.instance.ConsumeSeed(cost))
             return;
 
         DarkTonic.MasterAudio.MasterAudio.PlaySoundAndForget("cheers");

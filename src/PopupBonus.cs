@@ -28,24 +28,24 @@ public class PopupBonus : MonoBehaviour
 		}
 	}
 
-	public void ShowResult(BonusManager.Bonus quest)
+	public void ShowResult(BonusManager.Bonus bonus)
 	{
 		if (popupList.Count > 0)
 		{
 			// Passing in the bonus that is already showing redraws it rather than queuing it
 			// twice. Any other bonus waits in line.
-			if(popupList[0] == quest)
+			if(popupList[0] == bonus)
             {
                 SetResult();
             }
             else
             {
-                popupList.Add(quest);
+                popupList.Add(bonus);
             }
 		}
 		else
 		{
-			popupList.Add(quest);
+			popupList.Add(bonus);
 			SetResult();
 		}
 	}

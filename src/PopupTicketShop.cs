@@ -16,16 +16,16 @@ public class PopupTicketShop : MonoBehaviour {
 	void Awake() {
 		for (int i = 0; i < items.Length; i++) {
 			int rewardAmount = 0;
-			int payGem = 0;
+			int bonusPercent = 0;
 			switch (i) {
 				case 0: rewardAmount = 5; break;
-				case 1: rewardAmount = 11; payGem = 10; break;
-				case 2: rewardAmount = 22; payGem = 10; break;
-				case 3: rewardAmount = 59; payGem = 18; break;
-				case 4: rewardAmount = 124; payGem = 24; break;
+				case 1: rewardAmount = 11; bonusPercent = 10; break;
+				case 2: rewardAmount = 22; bonusPercent = 10; break;
+				case 3: rewardAmount = 59; bonusPercent = 18; break;
+				case 4: rewardAmount = 124; bonusPercent = 24; break;
 			}
 			items[i].titleText.text = string.Format(I2.Loc.ScriptLocalization.Get("pub_ticketshop_listtitle"), rewardAmount);
-			items[i].descText.text = string.Format(I2.Loc.ScriptLocalization.Get("pub_ticketshop_listdesc"), payGem);
+			items[i].descText.text = string.Format(I2.Loc.ScriptLocalization.Get("pub_ticketshop_listdesc"), bonusPercent);
 		}
 	}
 

@@ -146,17 +146,17 @@ public class PubArea : MonoBehaviour
             deco.gameObject.SetActive(true);
             if (index > 0)
             {
-                Google2u.ItemDecoOrderRow r = null;
+                Google2u.ItemDecoOrderRow orderRow = null;
                 // Deco 1 uses a character-specific asset under the character's name. Higher
                 // indices use shared assets under "chz_default".
                 if (index == 1)
                 {
-                    r = Google2u.ItemDecoOrder.Instance.GetRow(string.Format("{0}_deco_{1:D3}", area.cheeze.name, index));
+                    orderRow = Google2u.ItemDecoOrder.Instance.GetRow(string.Format("{0}_deco_{1:D3}", area.cheeze.name, index));
                     deco.skeletonDataAsset = Resources.Load<SkeletonDataAsset>(string.Format("{0}/{0}_deco_SkeletonData", area.cheeze.name));
                 }
                 else
                 {
-                    r = Google2u.ItemDecoOrder.Instance.GetRow(string.Format("deco_{0:D3}", index));
+                    orderRow = Google2u.ItemDecoOrder.Instance.GetRow(string.Format("deco_{0:D3}", index));
                     deco.skeletonDataAsset = Resources.Load<SkeletonDataAsset>(string.Format("chz_default/item_{0:D3}/deco_{0:D3}_SkeletonData", index));
                 }
 
@@ -165,7 +165,7 @@ public class PubArea : MonoBehaviour
                 deco.GetComponent<Renderer>().sortingLayerName = "UI";
                 // Draw order is the table offset plus the character's own order, so the deco
                 // layers relative to it. A missing table row throws here.
-                deco.GetComponent<Renderer>().sortingOrder = r._DecoOrder + area.cheeze.GetComponent<Renderer>().sortingOrder;
+                deco.GetComponent<Renderer>().sortingOrder = orderRow._DecoOrder + area.cheeze.GetComponent<Renderer>().sortingOrder;
             }
             else
             {

@@ -126,11 +126,11 @@ public class TutorialManager : MonoBehaviour {
 		StartCoroutine(CheezeColor(true, sec));
 	}
 
-	IEnumerator CheezeColor(bool color, float sec) {
+	IEnumerator CheezeColor(bool fadeIn, float sec) {
 		float delta = sec>0 ? Time.deltaTime / sec : 1f;
 		float c = (chzSpine.skeleton.r + chzSpine.skeleton.g + chzSpine.skeleton.b) / 3f;
-		while((color&&c<1) || (!color&&c>0)) {
-			if(color) {if(c+delta>1) c=1; else c+=delta;}
+		while((fadeIn&&c<1) || (!fadeIn&&c>0)) {
+			if(fadeIn) {if(c+delta>1) c=1; else c+=delta;}
 			else {if(c-delta<0) c=0; else c-=delta;}
 			chzSpine.skeleton.SetColor(new Color(c, c, c));
 			yield return new WaitForEndOfFrame();

@@ -45,10 +45,10 @@ public class UnityWrapper : MonoBehaviour
         try
         {
             // 안드로이드 Player class 가져오기
-            using (AndroidJavaClass obj = new AndroidJavaClass("com.jalneria.utils.UnityWrapper"))
+            using (AndroidJavaClass javaClass = new AndroidJavaClass("com.jalneria.utils.UnityWrapper"))
             {
                 // Any exception is logged and reported as no video available.
-                return obj.CallStatic<bool>("HasRewardedVideo", adUnitId);
+                return javaClass.CallStatic<bool>("HasRewardedVideo", adUnitId);
             }
 
         }
@@ -59,16 +59,16 @@ public class UnityWrapper : MonoBehaviour
         return false;
     }
 
-    public void ShareCallback(string isSuccess)
+    public void ShareCallback(string result)
     {
-        Debug.Log("ShareResult : " + isSuccess.ToString());
-        if (isSuccess.Equals("SUCCESS"))
+        Debug.Log("ShareResult : " + result.ToString());
+        if (result.Equals("SUCCESS"))
         {
             // Assumes a share set _callBack first. Any reply other than SUCCESS or FAIL reports
             // failure, then throws.
             _callBack(true);
         }
-        else if (isSuccess.Equals("FAIL"))
+        else if (result.Equals("FAIL"))
         {
             _callBack(false);
         }
@@ -88,9 +88,9 @@ public class UnityWrapper : MonoBehaviour
         try
         {
             // 안드로이드 Player class 가져오기
-            using (AndroidJavaClass obj = new AndroidJavaClass("com.jalneria.utils.UnityWrapper"))
+            using (AndroidJavaClass javaClass = new AndroidJavaClass("com.jalneria.utils.UnityWrapper"))
             {
-                obj.CallStatic(methodName, args);
+                javaClass.CallStatic(methodName, args);
             }
 
         }
